@@ -1,0 +1,88 @@
+using System;
+
+namespace DraraVex.OBEX.BIP
+{
+	/// <summary>
+	/// OBEX object carrying an image.
+	/// </summary>
+	public class ImageObject:OBEXObject
+	{
+		public ImageObject(ushort MaxHeaderLen):base(MaxHeaderLen)
+		{
+		}
+		public string Name
+		{
+			get
+			{
+				return this.GetNameHeader();
+			}
+			set
+			{
+				this.SetNameHeader(value);
+			}
+		}
+		public ImgDescriptor Descriptor
+		{
+			get
+			{
+				OBEXImgDescriptior HeaderDescriptor = (OBEXImgDescriptior)GetHeader(OBEXHeaderType.OBEX_IMG_DESCRIPTOR);
+				if (HeaderDescriptor == null)
+				{
+					return new ImgDescriptor();
+				}
+				string xmlDescriptor = HeaderDescriptor.XMLDescrption;
+				return ImgXMLDescriptor.GetDescriptor(xmlDescriptor);
+			}
+			set
+			{
+				ImgXMLDescriptor imgDescriptor = new ImgXMLDescriptor(value);
+				string xml_str = imgDescriptor.ToXMLString();
+				OBEXImgDescriptior objDesc = new OBEXImgDescriptior(xml_str);
+				SetHeader(objDesc);
+			}
+		}
+		
+		public byte[] ImageBytes
+		{
+			get
+			{
+				return GetBodyHeaders();
+			}
+			set
+			{
+				SetBodyHeaders(value);
+			}
+		}
+
+		override protected OBEXHeader[] GetSortedHeaders()
+		{
+			int AppendIndex = 0;
+			OBEXHeader temp;
+			OBEXHeader[] HeadersArray = new OBEXHeader[HeadersCount+1];
+			
+			HeadersArray[AppendIndex++]=new OBEXType("x-bt/img-img");
+			//Get Name
+			temp  = GetHeader(OBEXHeaderType.OBEX_NAME);
+			if (temp != null)
+			{
+				HeadersArray[AppendIndex++] = temp;
+			}
+			//Get Descriptor
+			temp = GetHeader(OBEXHeaderType.OBEX_IMG_DESCRIPTOR);
+			if (temp != null)
+			{
+				HeadersArray[AppendIndex++] = temp;
+			}
+
+			//Get Body 
+			foreach(OBEXHeader header in fHeaders)
+			{
+				if (header.Type == OBEXHeaderType.OBEX_BODY || header.Type == OBEXHeaderType.OBEX_END_OF_BODY)
+				{
+					HeadersArray[AppendIndex++] = header;
+				}
+			}
+			return HeadersArray;
+		}
+	}
+}

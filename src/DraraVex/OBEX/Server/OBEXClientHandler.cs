@@ -1,0 +1,264 @@
+using System;
+
+
+using DraraVex;
+using DraraVex.vFormats;
+
+namespace DraraVex.OBEX.Server
+{	
+	/// <summary>
+	/// OBEXClientHandler object handles single session. It is unique for each client connection.
+	/// When OBEX takes highlevel flow control and dispatches command it delgetes to the OnNewCommand event handler.
+	/// The event handler can return a response or null. If null comes then OBEX highlevel control automatically 
+	/// sends Not Supported (0xC0 - OBEX_NOT_IMPL) response to the client. If an OK (0xA0 - OBEX_OK) response is 
+	/// returned then you must send all the requested data.
+	/// After the response is sent to the client then processing moves to next command till the final disconnect
+	/// is received. This is done automatically.
+	/// You must construct the OBEX response with correct length of data (In Content-Length) and the Connection-ID as
+	/// returned to the client. There are several OBEX Response classes for each of the response codes, just use them.
+	/// Use GetHeader method of the command to get particular header with in the command.
+	/// </summary>
+	public class OBEXClientHandler
+	{
+		public delegate OBEXResponse OBEXCOmmandHandler(object Sender, OBEXCommand Cmd);
+
+		private const int RespHeaderLength = 3;
+
+		internal int ClientId;
+
+		// These are typically negotiated at the OBEX connection time.
+		internal ushort MaxOBEXPack;
+
+		// These are device specific fields, set these only if spefic semantics are required.
+		internal OBEXConnectionID ConnectionId;
+		internal BTClientData ClientData;
+
+		public event OBEXCOmmandHandler OnNewCommand;
+
+		// Supported OBEX streams/MimeType
+		private static string OBEX_FLDR = "x-obex/folder-listing";
+
+		private static string IMG_CAPAB = "x-bt/img-capabilities";
+		private static string IMG_OBJ = "x-bt/img-img";
+
+
+		internal enum CommandRoute : int
+		{
+			Listing = 0,
+			Plain = 1, 
+			Capabilities = 2,
+			Image = 3,
+			Unsupported = 4
+		
+		}
+
+		public OBEXClientHandler(BTClientData ClientData, int fClientID)
+		{
+			this.ClientData = ClientData;
+			this.ClientId = fClientID;
+			this.ConnectionId = null;
+		}
+
+		internal long ClientIdLong
+		{
+			get { return ClientId; }
+		}
+
+		internal virtual OBEXConnectCmd ReadConnectCommand()
+		{
+			byte[] buffer = ReadPacket();
+			return (OBEXConnectCmd) OBEXFactory.GetCommand(buffer);
+
+		}
+
+		internal virtual OBEXConnectResponse CreateConnectResponse(OBEXConnectCmd cmd) 
+		{
+			return new OBEXConnectResponse (cmd);
+		}
+
+		internal virtual void HandleConnect()
+		{
+			OBEXConnectCmd conn = ReadConnectCommand();
+			this.MaxOBEXPack = conn.MaxOBEXPack;
+			// lets do a no authentication for this server.
+
+			OBEXConnectResponse rsp = CreateConnectResponse(conn);
+			ClientData.ClientSocket.UseAsync(true);	// Enable asynch send over BT serial.
+
+			SendResponse (rsp);
+		}
+
+		internal virtual void ProcessCommands()
+		{
+			HandleConnect();
+
+			OBEXCommand cmd;
+
+			while( (cmd = ReadCommand()) != null)
+			{
+				OBEXResponse response = null;
+				if (OnNewCommand != null)
+				{
+					response = OnNewCommand(this, cmd);
+				}
+
+				if (response == null)
+				{
+					// No Such Implementation returned
+					SendResponse(new OBEXResponse(OBEXRespCode.OBEX_NOT_IMPL));
+				}
+				else
+				{
+					SendResponse(response);
+				}
+
+			}
+		}
+
+		internal virtual byte[] ReadPacket()
+		{
+			byte[] cmdInput = ClientData.ClientSocket.Recv(3);
+			ushort response = (ushort) ((cmdInput[1] << 8) | cmdInput[2]);
+
+			if (response <= 3)
+			{
+				return cmdInput;
+			}
+			else
+			{
+				byte[] Data = ClientData.ClientSocket.Recv (response - 3u);
+				byte[] Response = new byte[response];
+
+				Array.Copy(cmdInput,0,Response,0,cmdInput.Length);
+				Array.Copy(Data,0,Response,cmdInput.Length,Data.Length);
+				return Response;
+			}
+
+		}
+
+		internal virtual void SendResponse(OBEXResponse rsp)
+		{
+			byte[] bufmsg = rsp.Marshal();
+			ClientData.ClientSocket.Send(bufmsg);
+		}
+
+		internal virtual OBEXCommand ReadCommand()
+        {
+			byte[] packet = ReadPacket();
+			return OBEXFactory.GetCommand(packet);
+        }
+		internal virtual CommandRoute ResolveGetRoute(OBEXCommand cmd)
+		{
+			
+			OBEXHeader typeHdr = cmd.GetHeader(OBEXHeaderType.TYPE);
+
+			if (typeHdr != null)
+			{
+				OBEXType type = (OBEXType) typeHdr;
+
+				if (type.MimeType.CompareTo(OBEX_FLDR) == 0)
+				{
+					return CommandRoute.Listing;
+				}
+				else if (type.MimeType.CompareTo(IMG_CAPAB) == 0)
+				{
+					return CommandRoute.Capabilities;
+				}
+				else
+				{
+					return CommandRoute.Unsupported;
+				}
+			}
+			return CommandRoute.Plain;
+		}
+
+		internal virtual CommandRoute ResolvePutRoute(OBEXCommand cmd)
+		{
+			
+			OBEXType type = (OBEXType) cmd.GetHeader(OBEXHeaderType.TYPE);
+
+			if (type != null && type.MimeType.CompareTo(IMG_OBJ) == 0)
+			{
+				return CommandRoute.Image;
+			}
+			else
+			{
+				return CommandRoute.Unsupported;
+			}
+	
+		}
+
+		internal virtual CommandRoute ResolveRoute(OBEXCommand cmd)
+		{
+			switch (cmd.CmdCode)
+			{
+				case OBEXOpCode.OBEX_GET:
+				case OBEXOpCode.OBEX_GET_FINAL:
+					return ResolveGetRoute (cmd);
+				case OBEXOpCode.OBEX_PUT:
+				case OBEXOpCode.OBEX_PUT_FINAL:
+					return ResolvePutRoute (cmd);
+			}
+			return CommandRoute.Unsupported;
+		}
+
+		internal virtual void SendStatus(OBEXRespCode response)
+		{
+			OBEXResponse rsp = new OBEXResponse(response);
+			if (ConnectionId != null)
+				rsp.AddHeader(ConnectionId);
+			SendResponse (rsp);
+
+		}
+
+		internal virtual OBEXResponse[] SplitIntoResponses(OBEXHeader[] headerList)
+		{
+			int hdrListLen = RespHeaderLength;
+			OBEXResponse[] rsp;
+			OBEXResponse rspLT;
+			System.Collections.ArrayList baos = new System.Collections.ArrayList();
+
+			rspLT = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
+			
+			for (int htrc = 0; htrc < headerList.Length; htrc++)
+			{
+				if ((hdrListLen + headerList[htrc].MarchalledSize) > this.MaxOBEXPack)
+				{
+					baos.Add (rspLT);
+					rspLT = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
+
+					hdrListLen = RespHeaderLength;
+				}
+				rspLT.AddHeader(headerList[htrc]);
+				hdrListLen += headerList[htrc].MarchalledSize;
+			}
+			baos.Add (rspLT);
+
+			rsp = (OBEXResponse[])baos.ToArray(typeof(OBEXResponse));
+
+			rsp[rsp.Length - 1].ResponseCode  = OBEXRespCode.OBEX_OK;
+			return rsp;
+		}
+
+		
+		internal virtual bool SendResponsesInSequence(OBEXResponse[] rspData)
+		{
+			int c = 0;
+			for (; c < rspData.Length - 1; c++)
+			{
+				SendResponse(rspData[c]);
+				// read succeess
+				OBEXCommand cmd = ReadCommand();
+				if (cmd == null)
+				{
+					// Client did not support OBEX successfully, avoid loops. 
+					break;
+				}
+			}
+
+			SendResponse(rspData[c++]);
+
+			return c == rspData.Length;
+		}
+	}
+}

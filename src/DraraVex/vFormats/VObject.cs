@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using DraraVex.vFormats;
+using System.Collections;
+
+namespace DraraVex.vFormats
+{
+	public class VProperty
+	{
+		private  string pname;
+		private  string name;
+		private  string val;
+
+		public virtual string Value
+		{
+			get
+			{
+				return val;
+			}
+			set  
+			{
+				val = value; 
+			}
+		}
+		
+		public virtual string Paramters
+		{
+			get
+			{
+				return pname;
+			}
+			set
+			{
+				pname = value;
+			}
+		}
+
+		public virtual string Name
+		{
+			get
+			{
+				return name;
+			}
+			set
+			{
+				name = value;
+			}
+		}
+	}
+	
+	public class VObject
+	{
+		private static string[] TokenizeVCardStr(Stream vcard)
+		{
+			ArrayList tokens = new ArrayList();
+			StreamReader reader = new StreamReader(vcard);
+			string curr_token;
+			while((curr_token = reader.ReadLine())!=null)
+			{
+				if (curr_token.StartsWith(" ") || curr_token.StartsWith("\t"))
+				{
+					tokens[tokens.Count-1] += curr_token;
+				}
+				else
+				{
+					tokens.Add(curr_token);
+				}
+			}
+			return (string [])tokens.ToArray(typeof(string));
+		}
+		
+		public void parse(Stream vCardStr)
+		{
+			string[]  fline = TokenizeVCardStr(vCardStr);
+			VProperty[] properties = new VProperty[fline.Length];
+			for(int i=1;i<(properties.Length-2);i++)
+			{
+				properties[i] = ParseVCardLine(fline[i]);
+			}
+		}
+
+		private VProperty ParseVCardLine(string line)
+		{
+			int index;
+			int colonInd;
+			string strbuf = line;
+
+			VProperty prop = new VProperty();
+			index = strbuf.IndexOf(';');
+			colonInd = strbuf.IndexOf(':');
+			
+			if (colonInd == -1)
+			{
+				return prop;
+			}
+			
+			//Params Check 
+			if (index!=-1 && colonInd > index)
+			{
+				//Get Name
+				prop.Name = strbuf.Substring(0,index);
+				//Get Paramaters
+				prop.Paramters = strbuf.Substring(index+1,colonInd-index-1);
+				//Get value
+				prop.Value = strbuf.Substring(colonInd+1);
+			}
+			else
+			{
+				prop.Name = strbuf.Substring(0,colonInd);
+				prop.Value = strbuf.Substring(colonInd+1);
+									
+			}
+			return prop;
+		}
+	}
+}
