@@ -35,7 +35,7 @@ namespace DraraVex.BlueTooth
 			{
 				// Register and authenticate the device here
 				BtDeviceInfoStruct devInfo=new BtDeviceInfoStruct(); 
-				devInfo.Address.ullLong=saddr_bt.ObjectId;
+				devInfo.Address.Value=saddr_bt.ObjectId;
 				devInfo.dwSize=(uint) Marshal.SizeOf(devInfo);
 				// The handle lets the static callback find this object; it is freed in the
 				// callback, so a handle for which no authentication request arrives is never
@@ -44,7 +44,7 @@ namespace DraraVex.BlueTooth
 				BluetoothApi.BluetoothRegisterForAuthentication(ref devInfo, ref authHandle, new AuthenticationCallback(BtDevice.OnAuthenticationReceived), (IntPtr) currObj);		
 				// open the connection
 				bConn = new BTClientConnection(saddr_bt);
-				bConn.connect();
+				((ClientConnection)bConn).connect();
 
 			}
 			finally
@@ -89,7 +89,7 @@ namespace DraraVex.BlueTooth
 			int ret, err, pes;
 			// LUP_FLUSHCACHE makes the lookup ask the device again instead of using cached
 			// records.
-			AccessFlags flags=AccessFlags.LUP_RES_SERVICE | AccessFlags.LUP_FLUSHCACHE | AccessFlags.LUP_RETURN_ALL;			
+			AccessFlags flags=AccessFlags.HighBit | AccessFlags.Bit12 | AccessFlags.LowNibbleMask;			
 			IntPtr SVCHAND=(IntPtr)0; // service handle
 			
 			// create the query info
@@ -166,7 +166,7 @@ namespace DraraVex.BlueTooth
 			BtDeviceInfoStruct deviceInfo;
 			deviceInfo=new BtDeviceInfoStruct();
 			IntPtr nix=(IntPtr)0;
-			deviceInfo.Address.ullLong= (UInt64) UInt64.Parse(this.DeviceInfo.Address);
+			deviceInfo.Address.Value= (UInt64) UInt64.Parse(this.DeviceInfo.Address);
 			deviceInfo.dwSize = (UInt32) Marshal.SizeOf(deviceInfo);
 			UInt32 err= BluetoothApi.BluetoothEnumerateInstalledServices(nix, ref deviceInfo, ref BufLen, (Guid [])null);
 			// 0xEA is the more-data error, which the first call, with no buffer, returns together

@@ -52,7 +52,7 @@ namespace DraraVex.BlueTooth
 			p.Address = MyAddress;
 			// The size field has to be set before BluetoothGetDeviceInfo will accept the
 			// structure.
-			p.ib = (uint) Marshal.SizeOf(p);
+			p.dwSize = (uint) Marshal.SizeOf(p);
 
 
 			try

@@ -102,17 +102,17 @@ namespace DraraVex.OBEX
 	
   public class OBEXSuccessResponse: OBEXResponse
   {
-	  public OBEXSuccessResponse():base(OBEXRespCode.OBEX_RESP_OK){}
+	  public OBEXSuccessResponse():base(OBEXRespCode.OBEX_OK){}
   }
 	
   public class OBEXErrorResponse: OBEXResponse
   {
-	  public OBEXErrorResponse():base((byte)OBEXRespCode.OBEX_RESP_ERROR){}
+	  public OBEXErrorResponse():base((byte)OBEXRespCode.OBEX_BAD_REQUEST){}
   }
 	
   public class OBEXContinueResponse: OBEXResponse
   {
-	  public OBEXContinueResponse():base((byte)OBEXRespCode.OBEX_RESP_CONTINUE){}
+	  public OBEXContinueResponse():base((byte)OBEXRespCode.OBEX_CONTINUE){}
   }
 	
   public class OBEXConnectResponse: OBEXResponse
@@ -125,12 +125,12 @@ namespace DraraVex.OBEX
 	  /// Echoes the requester's version, flags and packet size back, so the size the phone asked
 	  /// for is accepted unchanged.
 	  /// </summary>
-	  public OBEXConnectResponse(OBEXConnectCmd AConnectRequest):base (OBEXRespCode.OBEX_RESP_OK) 
+	  public OBEXConnectResponse(OBEXConnectCmd AConnectRequest):base (OBEXRespCode.OBEX_OK) 
 	  {
 		  fFlags = AConnectRequest.OBEXFlags;
 		  fVersion = AConnectRequest.OBEXVersion;
 		  fMaxPacketLen = AConnectRequest.MaxOBEXPack;
-		  OpCode = (byte)OBEXRespCode.OBEX_RESP_OK;
+		  OpCode = (byte)OBEXRespCode.OBEX_OK;
 	  }
 	  public UInt16 MaxOBEXPack{
 		  get{return fMaxPacketLen;}

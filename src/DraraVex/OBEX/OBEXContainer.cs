@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using DraraVex.OBEX.Headers;
 
 namespace DraraVex.OBEX
 {

@@ -13,7 +13,7 @@ namespace DraraVex.OBEX
 		byte m_Flags;
 
 		public OBEXSetPathCmd()
-			: base(OBEXOpCode.OBEX_SETPATH)
+			: base(OBEXOpCode.OBEX_SET_PATH)
 		{
 			this.m_Constants = 0;
 			this.m_Flags = 0;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-namespace DraraVex.OBEX
+namespace DraraVex.OBEX.Headers
 {
 	/// <summary>
 	/// OBEX Name
@@ -77,7 +77,7 @@ namespace DraraVex.OBEX
 		/// <summary>
 		/// The flag is ignored. This overload only exists to produce an empty end-of-body header.
 		/// </summary>
-		public OBEXBody(bool IsEnd):base(OBEXHeaderType.OBEX_EBODY)
+		public OBEXBody(bool IsEnd):base(OBEXHeaderType.OBEX_END_OF_BODY)
 		{
 		}
 		public string GetAsText()
@@ -94,7 +94,7 @@ namespace DraraVex.OBEX
 		{
 			// The header type is switched to end-of-body after the base constructor sets it to
 			// body.
-			fOBEXType = (byte)OBEXHeaderType.OBEX_EBODY;
+			fOBEXType = (byte)OBEXHeaderType.OBEX_END_OF_BODY;
 		}
 		public OBEXEndBody():base(true)
 		{}

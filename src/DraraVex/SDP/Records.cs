@@ -119,7 +119,7 @@ namespace DraraVex.SDP
 				// service UUID reaches the record.
 				Value.AddElement(new UUID16DataElement(Service));
 			}
-			return new SDPAttribute(SDPAttributeIDs.ServiceClassIDList,Value);
+			return new SDPAttribute(SDPAttributeIDs.SERVICE_CLASS_ID_LIST,Value);
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace DraraVex.SDP
 		{
 			DataSeqElement Value = new DataSeqElement();
 			Value.AddElement(new UUID16DataElement(Service));
-			return new SDPAttribute(SDPAttributeIDs.ServiceClassIDList,Value);
+			return new SDPAttribute(SDPAttributeIDs.SERVICE_CLASS_ID_LIST,Value);
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace DraraVex.SDP
 				ProtocolStack.AddElement(obex);
 			}
 			
-			return new SDPAttribute(SDPAttributeIDs.ProtocolDescriptorList,ProtocolStack);
+			return new SDPAttribute(SDPAttributeIDs.PROTOCOL_STACK_LIST,ProtocolStack);
 		}
 		/// <summary>
 		/// Create an attribute that holds the name of the service.
@@ -185,7 +185,7 @@ namespace DraraVex.SDP
 		{
 			// The string is stored as given; a null name is passed straight to StringDataElement.
 			StringDataElement Name = new StringDataElement(ServiceName);
-			return new SDPAttribute(SDPAttributeIDs.Primary_ServiceName,Name);
+			return new SDPAttribute(SDPAttributeIDs.SERVICE_NAME,Name);
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace DraraVex.SDP
 				profiles.AddElement(aggr);
 			}
 
-			return new SDPAttribute(SDPAttributeIDs.BluetoothProfileDescriptorList,profiles);
+			return new SDPAttribute(SDPAttributeIDs.BT_PROFILES,profiles);
 		}
 		
 		/// <summary>
@@ -223,7 +223,7 @@ namespace DraraVex.SDP
 			profile.AddElement(new UUID16DataElement(Profile));
 			profile.AddElement(new UINTDataElement((ushort)0x0100));
 			profiles.AddElement(profile);
-			return new SDPAttribute(SDPAttributeIDs.BluetoothProfileDescriptorList,profiles);
+			return new SDPAttribute(SDPAttributeIDs.BT_PROFILES,profiles);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace DraraVex.SDP
 			// The handle is the low 32 bits of the current tick count, so two records made within
 			// the same tick get the same handle.
 			UINTDataElement Handle = new UINTDataElement((uint)DateTime.Now.Ticks);
-			return new SDPAttribute(SDPAttributeIDs.ServiceRecordHandle,Handle);
+			return new SDPAttribute(SDPAttributeIDs.RECORD_HANDLE,Handle);
 		}
 	}
 

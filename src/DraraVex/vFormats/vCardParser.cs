@@ -112,8 +112,7 @@ namespace DraraVex.vFormats
 			if (ns != -1 && cp > ns) 
 			{
 				v.Name = line.Substring(0,ns);
-				// The length cp-ns includes the colon, so "TEL;CELL:1" gives Paramters "CELL:".
-				v.Paramters=line.Substring(ns+1, cp-ns);
+				v.Paramters=line.Substring(ns+1, cp-ns-1);
 				v.Value = line.Substring(cp+1);
 
 			}

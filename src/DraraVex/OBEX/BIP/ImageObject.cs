@@ -1,4 +1,5 @@
 using System;
+using DraraVex.OBEX.Headers;
 
 namespace DraraVex.OBEX.BIP
 {
@@ -25,7 +26,7 @@ namespace DraraVex.OBEX.BIP
 		{
 			get
 			{
-				OBEXImgDescriptior HeaderDescriptor = (OBEXImgDescriptior)GetHeader(OBEXHeaderType.OBEX_IMG_DESCRIPTOR);
+				OBEXImgDescriptior HeaderDescriptor = (OBEXImgDescriptior)GetHeader(OBEXHeaderType.BIP_IMG_DESCRIPTOR);
 				if (HeaderDescriptor == null)
 				{
 					return new ImgDescriptor();
@@ -68,7 +69,7 @@ namespace DraraVex.OBEX.BIP
 				HeadersArray[AppendIndex++] = temp;
 			}
 			//Get Descriptor
-			temp = GetHeader(OBEXHeaderType.OBEX_IMG_DESCRIPTOR);
+			temp = GetHeader(OBEXHeaderType.BIP_IMG_DESCRIPTOR);
 			if (temp != null)
 			{
 				HeadersArray[AppendIndex++] = temp;

@@ -15,14 +15,14 @@ namespace DraraVex.OBEX.BIP
 			return Hand;
 		}
 
-		public OBEXImgHandle():base(OBEXHeaderType.OBEX_IMG_HANDLE)
+		public OBEXImgHandle():base(OBEXHeaderType.BIP_IMG_HANDLE)
 		{
 		}
 		/// <summary>
 		/// Generate a 7 alphanumeric String for a RefNumber
 		/// </summary>
 		/// <param name="RefNumber"></param>
-		public OBEXImgHandle(int RefNumber):base(OBEXHeaderType.OBEX_IMG_HANDLE)
+		public OBEXImgHandle(int RefNumber):base(OBEXHeaderType.BIP_IMG_HANDLE)
 		{
 			Utf16Text = GenHandForRef(RefNumber);
 		}
@@ -64,11 +64,11 @@ namespace DraraVex.OBEX.BIP
 
 	public class OBEXImgDescriptior:OBEXHeader
 	{
-		public OBEXImgDescriptior():base(OBEXHeaderType.OBEX_IMG_DESCRIPTOR)
+		public OBEXImgDescriptior():base(OBEXHeaderType.BIP_IMG_DESCRIPTOR)
 		{
 		}
 
-        public OBEXImgDescriptior(string xml_descrition): base(OBEXHeaderType.OBEX_IMG_DESCRIPTOR)
+        public OBEXImgDescriptior(string xml_descrition): base(OBEXHeaderType.BIP_IMG_DESCRIPTOR)
         {
             this.XMLDescrption = xml_descrition;
         }

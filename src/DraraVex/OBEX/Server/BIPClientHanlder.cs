@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using DraraVex.OBEX;
 using DraraVex.OBEX.BIP;
+using DraraVex.OBEX.Headers;
 
 namespace DraraVex.OBEX.Server 
 {
@@ -86,7 +87,7 @@ namespace DraraVex.OBEX.Server
 				ReqState = ResolveRoute(Cmd);
 				switch ((int) ReqState)
 				{
-					case (int)CommandRoute.ReceivedFinal:
+					case (int)CommandRoute.Capabilities:
 						SendImgCaps();
 						retValue = true;
 						break;
@@ -152,7 +153,7 @@ namespace DraraVex.OBEX.Server
 				ReqState = ResolvePutRoute(Cmd);
 				switch ((int) ReqState)
 				{
-					case (int)CommandRoute.ReceivingData:
+					case (int)CommandRoute.Image:
 						retValue = ReceiveImage(Cmd);
 						break;
 					default:

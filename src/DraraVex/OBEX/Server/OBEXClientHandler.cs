@@ -3,6 +3,7 @@ using System;
 
 using DraraVex;
 using DraraVex.vFormats;
+using DraraVex.OBEX.Headers;
 
 namespace DraraVex.OBEX.Server
 {	
@@ -105,7 +106,7 @@ namespace DraraVex.OBEX.Server
 				if (response == null)
 				{
 					// No Such Implementation returned
-					SendResponse(new OBEXResponse(OBEXRespCode.OBEX_NOT_IMPL));
+					SendResponse(new OBEXResponse(OBEXRespCode.OBEX_BAD_REQUEST));
 				}
 				else
 				{
@@ -118,6 +119,9 @@ namespace DraraVex.OBEX.Server
 		internal virtual byte[] ReadPacket()
 		{
 			byte[] cmdInput = ClientData.ClientSocket.Recv(3);
+			// Nothing read means the peer is gone: the command loops end on the null.
+			if (cmdInput == null || cmdInput.Length < 3)
+				return null;
 			ushort response = (ushort) ((cmdInput[1] << 8) | cmdInput[2]);
 
 			if (response <= 3)
@@ -150,7 +154,7 @@ namespace DraraVex.OBEX.Server
 		internal virtual CommandRoute ResolveGetRoute(OBEXCommand cmd)
 		{
 			
-			OBEXHeader typeHdr = cmd.GetHeader(OBEXHeaderType.TYPE);
+			OBEXHeader typeHdr = cmd.GetHeader(OBEXHeaderType.OBEX_TYPE);
 
 			if (typeHdr != null)
 			{
@@ -175,7 +179,7 @@ namespace DraraVex.OBEX.Server
 		internal virtual CommandRoute ResolvePutRoute(OBEXCommand cmd)
 		{
 			
-			OBEXType type = (OBEXType) cmd.GetHeader(OBEXHeaderType.TYPE);
+			OBEXType type = (OBEXType) cmd.GetHeader(OBEXHeaderType.OBEX_TYPE);
 
 			if (type != null && type.MimeType.CompareTo(IMG_OBJ) == 0)
 			{

@@ -124,10 +124,10 @@ namespace DraraVex.OBEX.Server
 			{
 				switch (ResolveRoute(cmd))
 				{
-					case CommandRoute.FolderListing:
+					case CommandRoute.Listing:
 						result = SendDirectoryListing(cmd);
 						break;
-					case CommandRoute.File:
+					case CommandRoute.Plain:
 						result = SendFile(cmd);
 						break;
 					default:
