@@ -435,8 +435,9 @@ int32_t ws_connect(intptr_t s, const sockaddr_bth *a, int32_t len)
 		pthread_mutex_unlock(&lock);
 	}
 	loopback(&in, port);
-	if (connect(s, (struct sockaddr *)&in, sizeof in))
-		FAIL(wsa_error(errno));
+	while (connect(s, (struct sockaddr *)&in, sizeof in))
+		if (errno != EINTR)
+			FAIL(wsa_error(errno));
 	return 0;
 }
 
@@ -484,7 +485,9 @@ int32_t ws_listen(intptr_t s, int32_t backlog)
 
 intptr_t ws_accept(intptr_t s, sockaddr_bth *a, int32_t *len)
 {
-	int fd = accept(s, NULL, NULL);
+	int fd;
+	while ((fd = accept(s, NULL, NULL)) < 0 && errno == EINTR)
+		;
 	if (fd < 0)
 		FAIL(wsa_error(errno));
 	if (a) {
@@ -496,7 +499,9 @@ intptr_t ws_accept(intptr_t s, sockaddr_bth *a, int32_t *len)
 
 int32_t ws_send(intptr_t s, const void *buf, int32_t len, int32_t flags)
 {
-	ssize_t n = send(s, buf, len, flags | MSG_NOSIGNAL);
+	ssize_t n;
+	while ((n = send(s, buf, len, flags | MSG_NOSIGNAL)) < 0 && errno == EINTR)
+		;
 	if (n < 0)
 		FAIL(wsa_error(errno));
 	return n;
@@ -504,7 +509,9 @@ int32_t ws_send(intptr_t s, const void *buf, int32_t len, int32_t flags)
 
 int32_t ws_recv(intptr_t s, void *buf, int32_t len, int32_t flags)
 {
-	ssize_t n = recv(s, buf, len, flags);
+	ssize_t n;
+	while ((n = recv(s, buf, len, flags)) < 0 && errno == EINTR)
+		;
 	if (n < 0)
 		FAIL(wsa_error(errno));
 	return n;
@@ -522,8 +529,10 @@ int32_t ws_select(int32_t nfds, intptr_t *rd, intptr_t *wr, intptr_t *ex, const 
 			p[n].fd = sets[k][i];
 			p[n].events = events[k];
 		}
-	if (poll(p, n, tv ? tv->sec * 1000 + tv->usec / 1000 : -1) < 0)
-		FAIL(wsa_error(errno));
+	/* Mono's signals interrupt the wait, which Winsock's select never reports: wait again. */
+	while (poll(p, n, tv ? tv->sec * 1000 + tv->usec / 1000 : -1) < 0)
+		if (errno != EINTR)
+			FAIL(wsa_error(errno));
 	for (n = 0, k = 0; k < 3; k++) {
 		int ready = 0;
 		for (i = 1; sets[k] && i <= sets[k][0]; i++, n++)

@@ -128,6 +128,7 @@ def main():
 	server.daemon_threads = True
 	server.data_dir = os.environ.get("DRARAVEX_PHONE_DIR") or os.path.join(os.path.dirname(os.path.abspath(__file__)), "phone")
 	signal.signal(signal.SIGTERM, stop)
+	signal.signal(signal.SIGINT, stop)
 	log("IrMC sync of %s on 127.0.0.1:%d serving %s" % (addr, port, server.data_dir))
 	try:
 		server.serve_forever()

@@ -87,7 +87,7 @@ namespace DraraVex
 
 		/// <summary>
 		/// Returns exactly bytes_count bytes, or null when they did not all come within the
-		/// receive timeout or the peer closed first.
+		/// receive timeout, the peer closed first or the socket is closed.
 		/// </summary>
 		public byte[] Recv(uint bytes_count)
 		{
@@ -99,9 +99,8 @@ namespace DraraVex
 				if (recvTimeout > 0 && !WaitForData(recvTimeout, true))
 					return null;
 				int r = WinsockNative.recv(mSock, chunk, (int)bytes_count - got, SocketFlags.None);
-				if (r < 0)
-					throw new SocketException(WinsockNative.GetLastSocketError());
-				if (r == 0)
+				// A closed socket reads as a peer that is gone.
+				if (r <= 0)
 					return null;
 				Array.Copy(chunk, 0, ret, got, r);
 				got += r;
