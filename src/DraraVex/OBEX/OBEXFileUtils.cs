@@ -15,27 +15,21 @@ namespace DraraVex.OBEX
 		/// </summary>
 		public static DateTime OBEXTimeStringToDateTime(string TimeString)
 		{
-			string[] formats = new string[] {"yyyyMMddHHmmss", "yyyyMMdd'T'HHmmss'Z'", "yyyyMMdd'T'HHmmss"};
+			string[] formats = new string[] {"yyyyMMddHHmmss", "yyyyMMdd'T'HHmmss'Z'"};
 			return DateTime.ParseExact(TimeString, formats, CultureInfo.InvariantCulture, DateTimeStyles.None);
 		}
 
 		/// <summary>
 		/// Makes the OBEX object of a file: its name, its MIME type, its length and its body.
 		/// </summary>
-		/// <param name="File">The file to send</param>
+		/// <param name="TheFile">The file to send</param>
 		/// <param name="MaxHeaderLen">The largest header the body may be split into</param>
-		public static OBEXFileObject CreateFileObject(FileInfo File, uint MaxHeaderLen)
+		public static OBEXFileObject CreateFileObject(FileInfo TheFile, uint MaxHeaderLen)
 		{
 			OBEXFileObject fileObj = new OBEXFileObject((ushort)MaxHeaderLen);
-			fileObj.Name = File.Name;
-			fileObj.Type = new OBEXMimeHelper().GetMimeString(File.Extension.TrimStart('.').ToLower());
-			FileStream stream = File.OpenRead();
-			byte[] data = new byte[stream.Length];
-			int read = 0;
-			while (read < data.Length)
-				read += stream.Read(data, read, data.Length - read);
-			stream.Close();
-			fileObj.Bytes = data;
+			fileObj.Name = TheFile.Name;
+			fileObj.Type = new OBEXMimeHelper().GetMimeString(TheFile.Extension.TrimStart('.').ToLower());
+			fileObj.Bytes = File.ReadAllBytes(TheFile.FullName);
 			return fileObj;
 		}
 	}
