@@ -5,10 +5,10 @@
  *
  * The radio is a text file named by the DRARAVEX_RADIO environment variable, read again on every
  * call (format: stubs/radio.txt). Bluetooth sockets are TCP sockets on 127.0.0.1: a connect goes
- * to the loopback port of the device's service line; a bound socket gets an RFCOMM channel
- * (1..30) standing for its loopback port, and WSASetService writes the service with that port
- * into the file under this machine's address. Errors are left in errno as Winsock codes.
- * Structures are laid out as the C# declarations marshal them on a 64-bit system.
+ * to the loopback port of the device's service line, or of a channel bound here; a bound socket
+ * gets an RFCOMM channel (1..30) standing for its loopback port, and WSASetService writes the
+ * service with that port into the file under this machine's address. Errors are left in errno
+ * as Winsock codes. Structures are laid out as the C# declarations marshal them on a 64-bit system.
  */
 #include <arpa/inet.h>
 #include <ctype.h>
@@ -22,6 +22,7 @@
 #include <string.h>
 #include <sys/socket.h>
 #include <sys/time.h>
+#include <time.h>
 #include <unistd.h>
 
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } guid_t;
@@ -398,8 +399,9 @@ intptr_t ws_socket(int32_t af, int32_t type, int32_t protocol)
 }
 
 /*
- * Connects to the loopback port of the device's service. A device that is not authenticated
- * first asks the registered authentication callback for the passkey, which has to match its PIN.
+ * Connects to the loopback port of the device's service, or of the channel when one (not -1) of
+ * this machine is given. A device that is not authenticated first asks the registered
+ * authentication callback for the passkey, which has to match its PIN.
  */
 int32_t ws_connect(intptr_t s, const sockaddr_bth *a, int32_t len)
 {
@@ -407,19 +409,21 @@ int32_t ws_connect(intptr_t s, const sockaddr_bth *a, int32_t len)
 	struct reg *r;
 	device d, *pd;
 	service *sv;
-	int port;
+	int port = 0, chan = a->port > 0 && a->port < 31 ? a->port : 0;
 	pthread_mutex_lock(&lock);
 	load();
 	pd = find_device(a->addr);
 	sv = find_service(a->addr, &a->service, 0);
 	for (r = regs; r && r->addr && r->addr != a->addr; r = r->next)
 		;
-	if (pd && sv) {
-		d = *pd;
+	if (pd && chan && a->addr == radio.local)
+		port = channel[chan].port;
+	else if (pd && sv && !chan)
 		port = sv->port;
-	}
+	if (port)
+		d = *pd;
 	pthread_mutex_unlock(&lock);
-	if (!pd || !sv)
+	if (!port)
 		FAIL(WSASERVICE_NOT_FOUND);
 	if (!has(&d, 'A')) {
 		devinfo info;
@@ -517,22 +521,34 @@ int32_t ws_recv(intptr_t s, void *buf, int32_t len, int32_t flags)
 	return n;
 }
 
+static long long now_ms(void)
+{
+	struct timespec t;
+	clock_gettime(CLOCK_MONOTONIC, &t);
+	return t.tv_sec * 1000LL + t.tv_nsec / 1000000;
+}
+
 /* fd_set arrays: element 0 holds the count, the sockets follow; only the ready ones are kept. */
 int32_t ws_select(int32_t nfds, intptr_t *rd, intptr_t *wr, intptr_t *ex, const timeval32 *tv)
 {
 	intptr_t *sets[3] = { rd, wr, ex };
 	short events[3] = { POLLIN | POLLHUP | POLLERR, POLLOUT | POLLHUP | POLLERR, POLLPRI };
 	struct pollfd p[192];
-	int n = 0, total = 0, k, i;
+	int n = 0, total = 0, k, i, ms = tv ? tv->sec * 1000 + tv->usec / 1000 : -1;
+	long long end = now_ms() + ms;
 	for (k = 0; k < 3; k++)
 		for (i = 1; sets[k] && i <= sets[k][0] && n < 192; i++, n++) {
 			p[n].fd = sets[k][i];
 			p[n].events = events[k];
 		}
-	/* Mono's signals interrupt the wait, which Winsock's select never reports: wait again. */
-	while (poll(p, n, tv ? tv->sec * 1000 + tv->usec / 1000 : -1) < 0)
+	/* Mono's signals interrupt the wait, which Winsock's select never reports: wait again for
+	 * what is left of the timeout. */
+	while (poll(p, n, ms) < 0) {
 		if (errno != EINTR)
 			FAIL(wsa_error(errno));
+		if (ms > 0 && (ms = end - now_ms()) < 0)
+			ms = 0;
+	}
 	for (n = 0, k = 0; k < 3; k++) {
 		int ready = 0;
 		for (i = 1; sets[k] && i <= sets[k][0]; i++, n++)
@@ -699,7 +715,8 @@ static size_t element(const uint8_t *p, size_t *head)
 /*
  * Registers a service: reads the service class UUID, the RFCOMM channel and the name from the
  * SDP record and appends the service, on the channel's loopback port, under this machine's
- * address in the radio file.
+ * address in the radio file. A record without a class or channel is taken and not written, as
+ * nothing could find it by class.
  */
 int32_t WSASetService(const queryset *q, int32_t op, int32_t flags)
 {
@@ -751,7 +768,7 @@ int32_t WSASetService(const queryset *q, int32_t op, int32_t flags)
 		fclose(f);
 	}
 	pthread_mutex_unlock(&lock);
-	if (!f)
+	if (haveUuid && port && !f)
 		FAIL(WSAEINVAL);
 	return 0;
 }

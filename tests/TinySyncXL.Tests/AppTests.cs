@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using DraraVex.Comm;
@@ -35,21 +33,7 @@ namespace TinySyncXL.Tests
 			Directory.CreateDirectory(m_Dir);
 			m_Radio = Path.Combine(m_Dir, "radio.txt");
 			m_Xls = Path.Combine(m_Dir, "contacts.xls");
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			string irmc = " 00001104-0000-1000-8000-00805F9B34FB " + ((IPEndPoint)free.LocalEndpoint).Port + " IrMC Sync\n";
-			free.Stop();
-			File.WriteAllText(m_Radio, "local 00:1A:7D:DA:71:13\ndevice " + Phone + " 5a0204 1234 R Phone\ndevice " + Other
-				+ " 5a0204 0000 - Other phone\nservice " + Phone + irmc + "service " + Other + irmc);
-			Environment.SetEnvironmentVariable("DRARAVEX_RADIO", m_Radio);
-			ProcessStartInfo info = new ProcessStartInfo("python3", "-u " + PhoneTests.Repo("stubs/phone.py"));
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			m_Phone = Process.Start(info);
-			bool started = m_Phone.StandardOutput.ReadLineAsync().Wait(10000);
-			if (!started)
-				Dispose();
-			Assert.True(started, "the phone stand-in did not start");
+			m_Phone = PhoneTests.StartPhone(m_Radio, Phone + " 5a0204 1234 R Phone", Other + " 5a0204 0000 - Other phone");
 			m_Wizard.Show();
 			Application.DoEvents();
 		}

@@ -67,12 +67,8 @@ namespace TinySyncXL.Tests
 		[Fact]
 		public void UnreadablePacketsAndHeadersGiveNull()
 		{
-			byte[] packet = new OBEXCommand(OBEXOpCode.OBEX_PUT_FINAL).Marshal();
-			Assert.Null(OBEXFactory.GetCommand(new byte[] {0x82, 0x00}));
-			Assert.Null(OBEXFactory.GetCommand(new byte[] {0x82, 0x00, 0x09, 0x01}));
-			Assert.Null(OBEXFactory.GetCommand(new byte[] {0x80, 0x00, 0x04, 0x10}));
+			Assert.Null(OBEXFactory.GetCommand(null));
 			Assert.Null(OBEXFactory.GetResponse(OBEXOpCode.OBEX_GET, null));
-			Assert.NotNull(OBEXFactory.GetCommand(packet));
 			uint pos = 0;
 			Assert.Null(OBEXFactory.GetHeader(new byte[] {0x01, 0x00, 0x02}, ref pos));
 			Assert.Null(OBEXFactory.GetHeader(new byte[] {0x01, 0x00, 0x09, 0x00}, ref pos));

@@ -35,17 +35,20 @@ namespace TinySyncXL.Tests
 		}
 
 		/// <summary>
-		/// Writes a radio file with the phone, unpaired, whose IrMC sync service is on a free
-		/// port, names it in DRARAVEX_RADIO and starts the phone stand-in on it.
+		/// Writes a radio file with the devices (radio file device lines without "device "), each
+		/// offering IrMC sync on a free port, names it in DRARAVEX_RADIO and starts the phone
+		/// stand-in on that port.
 		/// </summary>
-		public static Process StartPhone(string radio, string devices)
+		public static Process StartPhone(string radio, params string[] devices)
 		{
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
-			File.WriteAllText(radio, "local 00:1A:7D:DA:71:13\ndevice 00:12:EE:0A:1B:2C 5a0204 1234 - Phone\n" + devices
-				+ "service 00:12:EE:0A:1B:2C 00001104-0000-1000-8000-00805F9B34FB " + port + " IrMC Sync\n");
+			string lines = "local 00:1A:7D:DA:71:13\n";
+			foreach (string device in devices)
+				lines += "device " + device + "\nservice " + device.Substring(0, 17) + " 00001104-0000-1000-8000-00805F9B34FB " + port + " IrMC Sync\n";
+			File.WriteAllText(radio, lines);
 			Environment.SetEnvironmentVariable("DRARAVEX_RADIO", radio);
 			ProcessStartInfo info = new ProcessStartInfo("python3", "-u " + Repo("stubs/phone.py"));
 			info.UseShellExecute = false;
@@ -59,7 +62,7 @@ namespace TinySyncXL.Tests
 
 		public PhoneTests()
 		{
-			m_Phone = StartPhone(m_Radio, "");
+			m_Phone = StartPhone(m_Radio, "00:12:EE:0A:1B:2C 5a0204 1234 - Phone");
 		}
 
 		public void Dispose()

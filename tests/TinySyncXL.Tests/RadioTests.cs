@@ -2,14 +2,9 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using DraraVex;
 using DraraVex.BlueTooth;
 using DraraVex.Comm;
-using DraraVex.OBEX;
-using DraraVex.OBEX.Client;
-using DraraVex.OBEX.Headers;
-using DraraVex.OBEX.Server;
 using Xunit;
 
 namespace TinySyncXL.Tests
@@ -177,55 +172,6 @@ namespace TinySyncXL.Tests
 			{
 				listener.Stop();
 			}
-		}
-
-		[Fact]
-		public void ServerRegisteredOnTheRadioIsReachedThroughItsService()
-		{
-			Write(Devices);
-			Directory.CreateDirectory(Path.Combine(m_Dir, "root"));
-			OBEXFtpServer server = new OBEXFtpServer();
-			server.start(new DirectoryInfo(Path.Combine(m_Dir, "root")));
-			try
-			{
-				Assert.Contains("service " + Local + " 00001106-0000-1000-8000-00805F9B34FB ", File.ReadAllText(m_File));
-				RemoteDevice self = new BtScanner(true).GetDeviceByAddress(Dec(Local));
-				ClientConnection conn = self.ConnectToService(ServiceUUID.OBEXFileTransferServiceClass_UUID);
-				using (conn)
-				{
-					conn.SetRecvTimeout(5000);
-					FolderClient client = new FolderClient();
-					client.Connect(conn);
-					client.Disconnect();
-				}
-			}
-			finally
-			{
-				// stop refuses while the client's handler thread still runs; it ends on DISCONNECT
-				for (int i = 0; i < 50 && !server.stop(); i++)
-					Thread.Sleep(100);
-			}
-		}
-	}
-
-	/// <summary>
-	/// Connects with the folder-browsing target and leaves with the connection id, as an OBEX FTP
-	/// server requires.
-	/// </summary>
-	class FolderClient : OBEXClient
-	{
-		protected override OBEXConnectCmd MakeOBEXConnectCmd()
-		{
-			OBEXConnectCmd cmd = base.MakeOBEXConnectCmd();
-			cmd.AddHeader(new OBEXTarget(new Guid(new byte[] { 0xF9, 0xEC, 0x7B, 0xC4, 0x95, 0x3C, 0x11, 0xD2, 0x98, 0x4E, 0x52, 0x54, 0x00, 0xDC, 0x9E, 0x09 })));
-			return cmd;
-		}
-
-		public override void Disconnect()
-		{
-			OBEXCommand bye = new OBEXCommand(OBEXOpCode.OBEX_DISCONNECT);
-			bye.AddHeader(ConIDHeader);
-			Assert.Equal(OBEXRespCode.OBEX_OK, SendCommand(bye).ResponseCode);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -10,7 +11,6 @@ using DraraVex.OBEX.BIP;
 using DraraVex.OBEX.Client;
 using DraraVex.OBEX.Headers;
 using DraraVex.OBEX.Server;
-using DraraVex.SDP;
 using Xunit;
 
 namespace TinySyncXL.Tests
@@ -26,7 +26,7 @@ namespace TinySyncXL.Tests
 		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "servers-" + Guid.NewGuid().ToString("N"));
 		readonly string m_Radio;
 		OBEXServer m_Server;
-		OBEXFileObject m_Received;
+		readonly List<OBEXFileObject> m_Received = new List<OBEXFileObject>();
 		ImageObject m_Image;
 
 		public ServerTests()
@@ -87,7 +87,7 @@ namespace TinySyncXL.Tests
 
 		int OnFile(object sender, OBEXFileObject file)
 		{
-			m_Received = file;
+			m_Received.Add(file);
 			return 0;
 		}
 
@@ -98,7 +98,7 @@ namespace TinySyncXL.Tests
 		}
 
 		[Fact]
-		public void ObjectPushDeliversAPutSplitIntoPackets()
+		public void ObjectPushDeliversEachObjectOfASessionWhole()
 		{
 			OBEXObjectPushServer push = new OBEXObjectPushServer();
 			push.OnFileReceived += new OBEXObjectPushServer.OBEXFileHandler(OnFile);
@@ -111,8 +111,15 @@ namespace TinySyncXL.Tests
 			OBEXCommand[] cmds = Put(file, client);
 			Assert.True(cmds.Length > 2);
 			client.SendCommandPut(cmds);
-			Assert.Equal("note.txt", m_Received.Name);
-			Assert.Equal(Data(3000), m_Received.Bytes);
+			OBEXFileObject second = new OBEXFileObject((ushort)(client.MaxOBEXPacketLen - 3));
+			second.Name = "b.bin";
+			second.Bytes = Data(18);
+			client.SendCommandPut(Put(second, client));
+			Assert.Equal(2, m_Received.Count);
+			Assert.Equal("note.txt", m_Received[0].Name);
+			Assert.Equal(Data(3000), m_Received[0].Bytes);
+			Assert.Equal("b.bin", m_Received[1].Name);
+			Assert.Equal(Data(18), m_Received[1].Bytes);
 			Assert.Equal(OBEXRespCode.OBEX_BAD_REQUEST, client.SendCommand(new OBEXSetPathCmd()).ResponseCode);
 			client.Disconnect();
 		}
@@ -173,6 +180,8 @@ namespace TinySyncXL.Tests
 			caps.AddHeader(new OBEXType("x-bt/img-capabilities"));
 			ImgCapabilitiesObject capsObj = new ImgCapabilitiesObject(0xFFFC);
 			client.SendCommandGet(caps, capsObj);
+			client.SendCommandGet(caps, capsObj);
+			Assert.Equal(6, capsObj.XMLCapablities.Split(new string[] {"<image-formats "}, StringSplitOptions.None).Length - 1);
 			Assert.Contains("<image-formats encoding=\"JPEG\"", capsObj.XMLCapablities);
 			Assert.Equal(OBEXRespCode.OBEX_BAD_REQUEST, Fails(client, new OBEXCommand(OBEXOpCode.OBEX_GET_FINAL), capsObj));
 
@@ -195,11 +204,16 @@ namespace TinySyncXL.Tests
 		[Fact]
 		public void GenericServerHandsCommandsToItsCallback()
 		{
-			EchoServer echo = new EchoServer();
-			echo.OnNewCommand += new OBEXServer.OBEXCOmmandHandler(Answer);
-			m_Server = echo;
-			echo.start();
-			OBEXClient client = Connect(EchoServer.Id, new OBEXClient());
+			m_Server = new OBEXServer();
+			m_Server.OnNewCommand += new OBEXServer.OBEXCOmmandHandler(Answer);
+			m_Server.start();
+			BTClientConnection conn = new BTClientConnection(new ObexIdentity());
+			conn.BtAddress.ObjectId = Convert.ToUInt64(Local.Replace(":", ""), 16);
+			conn.BtAddress.Sequence = m_Server.LocalAddress.Sequence;
+			((ClientConnection)conn).connect();
+			conn.SetRecvTimeout(5000);
+			OBEXClient client = new OBEXClient();
+			client.Connect(conn);
 			Assert.Equal(OBEXRespCode.OBEX_OK, client.SendCommand(new OBEXCommand(OBEXOpCode.OBEX_GET_FINAL)).ResponseCode);
 			Assert.Equal(OBEXRespCode.OBEX_BAD_REQUEST, client.SendCommand(new OBEXCommand(OBEXOpCode.OBEX_PUT_FINAL)).ResponseCode);
 			client.GetClientConnection().Dispose();
@@ -214,15 +228,23 @@ namespace TinySyncXL.Tests
 	}
 
 	/// <summary>
-	/// A library user's server: the generic OBEX server under a service id of its own.
+	/// Connects with the folder-browsing target and leaves with the connection id, as an OBEX FTP
+	/// server requires.
 	/// </summary>
-	class EchoServer : OBEXServer
+	class FolderClient : OBEXClient
 	{
-		public static readonly Guid Id = new Guid("00001234-0000-1000-8000-00805F9B34FB");
-
-		internal override byte[] CreateServiceRecord()
+		protected override OBEXConnectCmd MakeOBEXConnectCmd()
 		{
-			return new OBEXBaseSDPRecord((byte)LocalAddress.Sequence, Id).GetRecordBytes();
+			OBEXConnectCmd cmd = base.MakeOBEXConnectCmd();
+			cmd.AddHeader(new OBEXTarget(new Guid(new byte[] { 0xF9, 0xEC, 0x7B, 0xC4, 0x95, 0x3C, 0x11, 0xD2, 0x98, 0x4E, 0x52, 0x54, 0x00, 0xDC, 0x9E, 0x09 })));
+			return cmd;
+		}
+
+		public override void Disconnect()
+		{
+			OBEXCommand bye = new OBEXCommand(OBEXOpCode.OBEX_DISCONNECT);
+			bye.AddHeader(ConIDHeader);
+			Assert.Equal(OBEXRespCode.OBEX_OK, SendCommand(bye).ResponseCode);
 		}
 	}
 

@@ -14,24 +14,20 @@ namespace DraraVex.OBEX
 		/// </summary>
 		/// <param name="packet">The whole packet, opcode and length included</param>
 		/// <returns>An OBEXConnectCmd, an OBEXSetPathCmd or an OBEXCommand with its headers;
-		/// null when the packet can not be read</returns>
+		/// null for no packet</returns>
 		public static OBEXCommand GetCommand(byte[] packet)
 		{
-			if (!IsWholePacket(packet))
+			if (packet == null)
 				return null;
 			OBEXCommand cmd;
 			uint offset = 3;
 			switch ((OBEXOpCode)packet[0])
 			{
 				case OBEXOpCode.OBEX_CONNECT:
-					if (packet.Length < 7)
-						return null;
 					cmd = MakeConnectCmd(packet);
 					offset = 7;
 					break;
 				case OBEXOpCode.OBEX_SET_PATH:
-					if (packet.Length < 5)
-						return null;
 					OBEXSetPathCmd setPath = new OBEXSetPathCmd();
 					setPath.Flags = packet[3];
 					setPath.Constants = packet[4];

@@ -15,7 +15,6 @@ namespace DraraVex.OBEX
 		public static string MakeDirListing(DirectoryInfo Dir)
 		{
 			XmlDocument Dom = new XmlDocument();
-			Dom.XmlResolver = null;
 			XmlElement listing = Dom.CreateElement("folder-listing");
 			listing.SetAttribute("version", "1.0");
 			Dom.AppendChild(listing);

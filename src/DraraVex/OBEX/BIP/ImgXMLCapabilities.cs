@@ -24,6 +24,9 @@ namespace DraraVex.OBEX.BIP
 
 		public void AddImageFormat(string format)
 		{
+			foreach (ImgFormat listed in m_ImgFormats)
+				if (listed.Encoding == format)
+					return;
 			ImgFormat aImgFormat = new ImgFormat();
 			aImgFormat.Encoding = format;
 			aImgFormat.MaxSize  = 4000000000;

@@ -74,8 +74,8 @@ namespace DraraVex.OBEX.Server
 		}
 
 		/// <summary>
-		/// Only a GET that resolves to ReceivedFinal is answered with capabilities. Any other state
-		/// gets Bad Request, and a thrown exception gets Server Error.
+		/// Only a GET that resolves to CommandRoute.Capabilities is answered with capabilities. Any
+		/// other route gets Bad Request, and a thrown exception gets Server Error.
 		/// </summary>
 		internal bool HandleGet(OBEXCommand Cmd)
 		{
@@ -113,8 +113,8 @@ namespace DraraVex.OBEX.Server
 			OBEXHeader[] Headers;
 			OBEXResponse[] respSequence;
 
-			// These formats are added again on every capabilities request, on top of whatever the
-			// caller put into the capabilities object.
+			// These formats are added on top of whatever the caller put into the capabilities
+			// object; AddImageFormat skips one that is already there, so each is listed once.
 			m_ImgCaps.AddImageFormat("JPEG");
 			m_ImgCaps.AddImageFormat("JPEG2000");
 			m_ImgCaps.AddImageFormat("BMP");

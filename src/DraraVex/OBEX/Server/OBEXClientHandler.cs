@@ -11,7 +11,7 @@ namespace DraraVex.OBEX.Server
 	/// OBEXClientHandler object handles single session. It is unique for each client connection.
 	/// When OBEX takes highlevel flow control and dispatches command it delgetes to the OnNewCommand event handler.
 	/// The event handler can return a response or null. If null comes then OBEX highlevel control automatically 
-	/// sends Not Supported (0xC0 - OBEX_NOT_IMPL) response to the client. If an OK (0xA0 - OBEX_OK) response is 
+	/// sends Bad Request (0xC0 - OBEX_BAD_REQUEST) response to the client. If an OK (0xA0 - OBEX_OK) response is 
 	/// returned then you must send all the requested data.
 	/// After the response is sent to the client then processing moves to next command till the final disconnect
 	/// is received. This is done automatically.

@@ -59,6 +59,7 @@ namespace DraraVex.OBEX.Server
 						// delays the phone's final reply.
 						if (OnFileReceived != null)
 							OnFileReceived(this,theFile);
+						theFile = null;
 						SendResponse(successRes);
 						break;
 					default:
