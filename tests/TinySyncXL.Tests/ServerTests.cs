@@ -207,9 +207,9 @@ namespace TinySyncXL.Tests
 			m_Server = new OBEXServer();
 			m_Server.OnNewCommand += new OBEXServer.OBEXCOmmandHandler(Answer);
 			m_Server.start();
-			BTClientConnection conn = new BTClientConnection(new ObexIdentity());
-			conn.BtAddress.ObjectId = Convert.ToUInt64(Local.Replace(":", ""), 16);
-			conn.BtAddress.Sequence = m_Server.LocalAddress.Sequence;
+			ObexIdentity channel = new ObexIdentity(Convert.ToUInt64(Local.Replace(":", ""), 16), Guid.Empty);
+			channel.Sequence = m_Server.LocalAddress.Sequence;
+			BTClientConnection conn = new BTClientConnection(channel);
 			((ClientConnection)conn).connect();
 			conn.SetRecvTimeout(5000);
 			OBEXClient client = new OBEXClient();
