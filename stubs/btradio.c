@@ -695,6 +695,13 @@ int32_t WSALookupServiceNext(lookup *h, int32_t flags, int32_t *len, queryset *o
 	return 0;
 }
 
+/* Ends a lookup and frees its handle. */
+int32_t WSALookupServiceEnd(lookup *h)
+{
+	free(h);
+	return 0;
+}
+
 /* Length of the SDP data element at p, header included; *head gets the header length. */
 static size_t element(const uint8_t *p, size_t *head)
 {
@@ -716,7 +723,8 @@ static size_t element(const uint8_t *p, size_t *head)
  * Registers a service: reads the service class UUID, the RFCOMM channel and the name from the
  * SDP record and appends the service, on the channel's loopback port, under this machine's
  * address in the radio file. A record without a class or channel is taken and not written, as
- * nothing could find it by class.
+ * nothing could find it by class. A blob too short for the header and the record it names is
+ * refused.
  */
 int32_t WSASetService(const queryset *q, int32_t op, int32_t flags)
 {
@@ -728,7 +736,7 @@ int32_t WSASetService(const queryset *q, int32_t op, int32_t flags)
 	const char *path = getenv("DRARAVEX_RADIO");
 	FILE *f;
 	size_t head, len;
-	if (op != 0 || set->length < 2)
+	if (op != 0 || set->length < 2 || q->blob->size < sizeof *set + set->length)
 		FAIL(WSAEINVAL);
 	element(rec, &head);
 	end = rec + set->length;

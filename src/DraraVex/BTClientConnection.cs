@@ -14,7 +14,7 @@ namespace DraraVex
 		private const int AF_BTH = 32;
 		private const int SOCK_STREAM = 1;
 		private const int BTHPROTO_RFCOMM = 3;
-		private const int SHUTDOWN_HOW = 3;
+		private const int SHUTDOWN_HOW = 2;
 		private static readonly IntPtr INVALID_SOCKET = new IntPtr(-1);
 
 		private ObexIdentity   mBtAddress;
@@ -55,7 +55,11 @@ namespace DraraVex
 			byte[]  myb = mBtAddress.ToBytes();
 			int  r = WinsockNative.connect( mSock, myb, myb.Length );
 			if (r != 0) {
-				throw (new SocketException(WinsockNative.GetLastSocketError()));
+				// A socket whose connect failed is closed, so a retry starts on a new one.
+				SocketException error = new SocketException(WinsockNative.GetLastSocketError());
+				WinsockNative.closesocket( mSock );
+				mSock = INVALID_SOCKET;
+				throw (error);
 			}
 		}
 

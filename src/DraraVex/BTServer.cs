@@ -54,7 +54,7 @@ namespace DraraVex
 			Marshal.Copy(SDPBlob, 0, new IntPtr(InPtr.ToInt64() + Marshal.SizeOf(ServiceHeader)), SDPBlob.Length);
 			SdpRecordStruct Blob;
 			Blob=new SdpRecordStruct();
-			Blob.cbSize =(uint) (Marshal.SizeOf(ServiceHeader) + 1);
+			Blob.cbSize =Marsh;
 			Blob.pBlobData =InPtr;
 			IntPtr InPtr1 = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(SdpRecordStruct)));
 			Marshal.StructureToPtr(Blob, InPtr1, false);
@@ -65,14 +65,20 @@ namespace DraraVex
 			QuerySetInfo.lpBlob =InPtr1; 
 			IntPtr InPtr2 = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(ServiceQueryStruct)));
 			Marshal.StructureToPtr(QuerySetInfo, InPtr2, false);
-			// All the blocks are freed right after SetService returns, so registration must not
-			// keep pointers to them.
-			btSock.SetService(InPtr2, SendFlags.SERVICE_REGISTER, 0);
-			Marshal.FreeCoTaskMem(InPtr2);
-			Marshal.FreeCoTaskMem(InPtr1);
-			Marshal.FreeCoTaskMem(InPtr);
-			Marshal.FreeCoTaskMem(pszVersion);
-			Marshal.FreeCoTaskMem(pszHandle);				
+			// All the blocks are freed right after SetService returns or throws, so registration
+			// must not keep pointers to them.
+			try
+			{
+				btSock.SetService(InPtr2, SendFlags.SERVICE_REGISTER, 0);
+			}
+			finally
+			{
+				Marshal.FreeCoTaskMem(InPtr2);
+				Marshal.FreeCoTaskMem(InPtr1);
+				Marshal.FreeCoTaskMem(InPtr);
+				Marshal.FreeCoTaskMem(pszVersion);
+				Marshal.FreeCoTaskMem(pszHandle);				
+			}
 			return 0;			
 		}
 

@@ -33,14 +33,14 @@ namespace DraraVex
 
 
         /// <summary>
-        /// Converts a string to a byte array using UTF16 encoding
+        /// Converts a string to a byte array using UTF8 encoding
         /// </summary>
         /// <param name="str">The string to convert</param>
-        /// <returns>An UTF16 encoded byte array</returns>
+        /// <returns>An UTF8 encoded byte array</returns>
         public static byte[] StrToByteArrayUTF8(string str)
         {
-            // This produces big-endian UTF-16, not UTF-8, so "ab" yields four bytes, 00 61 00 62.
-            return System.Text.Encoding.BigEndianUnicode.GetBytes(str);
+            UTF8Encoding encoding = new System.Text.UTF8Encoding();
+            return encoding.GetBytes(str);
         }
 
         /// <summary>
@@ -217,8 +217,8 @@ namespace DraraVex
         /// <returns>the reslting UTC format string</returns>
 		public static string GetUTC(DateTime dts)
 		{
-			// The value is formatted as given and is not converted to UTC, even though a Z is
-			// appended.
+			// A local (or unspecified) time is converted to UTC before the Z is appended.
+			dts=dts.ToUniversalTime();
 			string fmt=dts.ToString("yyyyMMdd");
 			fmt+="T";
 			fmt+=dts.ToString("HHmmss");

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using DraraVex;
 using DraraVex.SDP;
 using DraraVex.vFormats;
 using Xunit;
@@ -26,6 +27,8 @@ namespace TinySyncXL.Tests
 				0x09, 0x00, 0x09, 0x35, 0x08, 0x35, 0x06, 0x19, 0x11, 0x05, 0x09, 0x01, 0x00,
 				0x09, 0x03, 0x03, 0x35, 0x02, 0x08, 0xFF});
 			Assert.Equal(expected, Slice(bytes, 10, bytes.Length - 10));
+			// Rendering and object transfer services, major imaging, minor display.
+			Assert.Equal(0x140610u, BtCoD.GetRemoteScreenCod());
 		}
 
 		[Fact]
@@ -53,6 +56,9 @@ namespace TinySyncXL.Tests
 			Assert.Equal("a;b:c", cards[0].GetProperties("NOTE")[0].Value);
 			Assert.Null(cards[0].GetProperties("NOTE")[0].Paramters);
 			Assert.Equal("Ann", cards[1].GetProperties("FN")[0].Value);
+			VCard blankLine = vCardParser.GetCards(BTUtils.StrToByteArrayUTF8("BEGIN:VCARD\r\n\r\nFN:Zo\u00EB\r\nX-IRMC-LUID:7\r\nEND:VCARD\r\n"))[0];
+			Assert.Equal("Zo\u00EB", blankLine.GetProperties("FN")[0].Value);
+			Assert.Equal("7", blankLine.GetLUID());
 		}
 
 		[Fact]

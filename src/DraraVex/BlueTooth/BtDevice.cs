@@ -31,17 +31,16 @@ namespace DraraVex.BlueTooth
 			saddr_bt.Uuid = ServiceID;
 			IntPtr authHandle=(IntPtr)0;
 			BTClientConnection bConn=null;
+			// The handle lets the static callback find this object; it is freed once
+			// authentication is unregistered, whether or not a request arrived.
+			GCHandle currObj = GCHandle.Alloc(this); 
 			try
 			{
 				// Register and authenticate the device here
 				BtDeviceInfoStruct devInfo=new BtDeviceInfoStruct(); 
 				devInfo.Address.Value=saddr_bt.ObjectId;
 				devInfo.dwSize=(uint) Marshal.SizeOf(devInfo);
-				// The handle lets the static callback find this object; it is freed in the
-				// callback, so a handle for which no authentication request arrives is never
-				// freed.
-				GCHandle currObj = GCHandle.Alloc(this); 
-				BluetoothApi.BluetoothRegisterForAuthentication(ref devInfo, ref authHandle, new AuthenticationCallback(BtDevice.OnAuthenticationReceived), (IntPtr) currObj);		
+				BluetoothApi.BluetoothRegisterForAuthentication(ref devInfo, ref authHandle, AuthCallback, (IntPtr) currObj);		
 				// open the connection
 				bConn = new BTClientConnection(saddr_bt);
 				((ClientConnection)bConn).connect();
@@ -56,9 +55,15 @@ namespace DraraVex.BlueTooth
 					BluetoothApi.BluetoothUnregisterAuthentication(authHandle);
 					authHandle=(IntPtr) 0;
 				}
+				currObj.Free();
 			}
 			return bConn;
 		}
+
+		/// <summary>
+		/// Held here so the delegate handed to the native layer is not collected while it may call it.
+		/// </summary>
+		private static readonly AuthenticationCallback AuthCallback = new AuthenticationCallback(BtDevice.OnAuthenticationReceived);
 
 		private static bool OnAuthenticationReceived( IntPtr hand, ref BtDeviceInfoStruct info)
 		{
@@ -77,7 +82,6 @@ namespace DraraVex.BlueTooth
 				response=devObj.OnDeviceAuthRequest(dInfo);
 			// ask the system to send the response back
 			BluetoothApi.BluetoothSendAuthenticationResponse(resp, ref info, response);					
-			((System.Runtime.InteropServices.GCHandle) hand).Free();
 			return true;
 		}
 
@@ -151,6 +155,8 @@ namespace DraraVex.BlueTooth
 				Marshal.FreeCoTaskMem(pqs);
 				Marshal.FreeCoTaskMem(pGuid);
 				Marshal.FreeCoTaskMem(pBuf);
+				if (SVCHAND!=(IntPtr)0)
+					WinsockNative.WSALookupServiceEnd(SVCHAND);
 				WinsockNative.WSACleanup();
 			}
 			// No services found gives null, not an empty array.

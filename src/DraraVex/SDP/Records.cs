@@ -620,11 +620,10 @@ namespace DraraVex.SDP
 		/// </summary>
 		public static uint GetRemoteScreenCod() 
 		{
-			// The flags are combined without shifting, so the result is service bits still at
-			// their unshifted positions (0xA0) and must be passed through SetCodService to land in
-			// the service field.
-			uint CoD = BTCOD_RENDERING | BTCOD_OBJECT_TRANSFER;
-			return CoD;
+			// Rendering and object transfer in the service field, major imaging, minor display.
+			uint CoD = SetCodService(0, BTCOD_RENDERING | BTCOD_OBJECT_TRANSFER);
+			CoD = SetCodMajor(CoD, BTCOD_MAJOR_IMAGING);
+			return SetCodMinor(CoD, BTCOD_MINOR_DISPLAY);
 		}
 
 	}

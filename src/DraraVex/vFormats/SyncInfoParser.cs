@@ -84,7 +84,7 @@ namespace DraraVex.vFormats {
 			property = line.Substring(0, pos);
 			pos = pos+1;
             val = line.Substring (pos);
-			SyncProperties.Add(property, val);
+			SyncProperties[property] = val;
 			return true;
 		}
 

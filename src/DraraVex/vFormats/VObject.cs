@@ -69,14 +69,16 @@ namespace DraraVex.vFormats
 			return (string [])tokens.ToArray(typeof(string));
 		}
 		
-		public void parse(Stream vCardStr)
+		public VProperty[] parse(Stream vCardStr)
 		{
 			string[]  fline = TokenizeVCardStr(vCardStr);
 			VProperty[] properties = new VProperty[fline.Length];
-			for(int i=1;i<(properties.Length-2);i++)
+			// The BEGIN and END lines are not parsed, so the first and last slots stay null.
+			for(int i=1;i<(properties.Length-1);i++)
 			{
 				properties[i] = ParseVCardLine(fline[i]);
 			}
+			return properties;
 		}
 
 		private VProperty ParseVCardLine(string line)

@@ -45,8 +45,9 @@ namespace DraraVex.vFormats
 				VProperty vp = (VProperty)props[i];
 
 				// The match is exact and case-sensitive; the first property named X-IRMC-LUID
-				// wins, and null is returned when there is none.
-				if (vp.Name.CompareTo("X-IRMC-LUID") ==0)
+				// wins, and null is returned when there is none. A property without a name, from a
+				// line without a colon, matches nothing.
+				if (String.Compare(vp.Name, "X-IRMC-LUID") ==0)
 					return vp.Value;
 			}
 			return null;
@@ -66,7 +67,7 @@ namespace DraraVex.vFormats
 			{
 				vp = ( VProperty)props[i];
 			
-				if (vp.Name.CompareTo(PropName) ==0)
+				if (String.Compare(vp.Name, PropName) ==0)
 				{
 					returnList.Add(vp);
 				}
