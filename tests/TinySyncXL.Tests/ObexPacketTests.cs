@@ -20,6 +20,9 @@ namespace TinySyncXL.Tests
 			Assert.Equal(0x10, parsed.OBEXVersion);
 			Assert.Equal(0x300, parsed.MaxOBEXPack);
 			Assert.Equal("IRMC-SYNC", Encoding.ASCII.GetString(((OBEXTarget)parsed.GetHeader(OBEXHeaderType.OBEX_TARGET)).Data));
+			// A service UUID target goes out in network order.
+			Assert.Equal(new byte[] {0xF9, 0xEC, 0x7B, 0xC4, 0x95, 0x3C, 0x11, 0xD2, 0x98, 0x4E, 0x52, 0x54, 0x00, 0xDC, 0x9E, 0x09},
+				new OBEXTarget(new Guid("F9EC7BC4-953C-11D2-984E-525400DC9E09")).Data);
 
 			OBEXConnectCmd peer = new OBEXConnectCmd();
 			peer.MaxOBEXPack = 0x200;
@@ -59,6 +62,7 @@ namespace TinySyncXL.Tests
 		{
 			OBEXResponse resp = new OBEXContinueResponse();
 			resp.AddHeader(new OBEXBody(Encoding.ASCII.GetBytes("BEGIN:VCARD")));
+			resp.AddHeader(new OBEXEndBody());
 			OBEXResponse back = OBEXFactory.GetResponse(OBEXOpCode.OBEX_GET_FINAL, resp.Marshal());
 			Assert.Equal(OBEXRespCode.OBEX_CONTINUE, back.ResponseCode);
 			Assert.Equal("BEGIN:VCARD", Encoding.ASCII.GetString(back.GetBodyHeaders()));
@@ -83,6 +87,7 @@ namespace TinySyncXL.Tests
 				data[i] = (byte)i;
 			OBEXFileObject file = new OBEXFileObject(97);
 			file.Name = "photo.jpg";
+			file.AddHeader(new OBEXTimeISO(new DateTime(2024, 1, 2, 3, 4, 5), true));
 			file.Bytes = data;
 			OBEXCommand[] cmds = OBEXProtocolUtils.SplitForSending(file.OBEXHeaders, (byte)OBEXOpCode.OBEX_PUT, 100);
 			Assert.True(cmds.Length > 5);
@@ -97,6 +102,7 @@ namespace TinySyncXL.Tests
 			}
 			Assert.Equal("photo.jpg", received.Name);
 			Assert.Equal(1000, received.GetLengthHeader());
+			Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), ((OBEXTimeISO)received.GetHeader(OBEXHeaderType.OBEX_TIME_ISO)).GetDateTime(false));
 			Assert.Equal(data, received.Bytes);
 		}
 
@@ -105,6 +111,7 @@ namespace TinySyncXL.Tests
 		{
 			OBEXMimeHelper mime = new OBEXMimeHelper();
 			Assert.Equal("image/jpeg", mime.GetMimeString("jpeg"));
+			Assert.Equal("image/pjpeg", mime.GetMimeString("jpg"));
 			Assert.Equal("application/plain", mime.GetMimeString("nosuchext"));
 		}
 	}

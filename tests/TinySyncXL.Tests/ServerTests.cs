@@ -187,6 +187,10 @@ namespace TinySyncXL.Tests
 
 			ImageObject image = new ImageObject((ushort)(client.MaxOBEXPacketLen - 3));
 			image.Name = "p.jpg";
+			ImgDescriptor descriptor = new ImgDescriptor();
+			descriptor.Encoding = "JPEG";
+			descriptor.Pixel = "640*480";
+			image.Descriptor = descriptor;
 			image.ImageBytes = Data(1500);
 			OBEXResponse resp = null;
 			foreach (OBEXCommand cmd in Put(image, client))
@@ -194,6 +198,7 @@ namespace TinySyncXL.Tests
 			Assert.Equal(OBEXRespCode.OBEX_OK, resp.ResponseCode);
 			Assert.Equal(1, ((OBEXImgHandle)resp.GetHeader(OBEXHeaderType.BIP_IMG_HANDLE)).HandleValue);
 			Assert.Equal("p.jpg", m_Image.Name);
+			Assert.Equal("640*480", m_Image.Descriptor.Pixel);
 			Assert.Equal(Data(1500), m_Image.ImageBytes);
 			OBEXCommand other = new OBEXCommand(OBEXOpCode.OBEX_PUT_FINAL);
 			other.AddHeader(new OBEXType("text/plain"));
@@ -236,7 +241,7 @@ namespace TinySyncXL.Tests
 		protected override OBEXConnectCmd MakeOBEXConnectCmd()
 		{
 			OBEXConnectCmd cmd = base.MakeOBEXConnectCmd();
-			cmd.AddHeader(new OBEXTarget(new Guid(new byte[] { 0xF9, 0xEC, 0x7B, 0xC4, 0x95, 0x3C, 0x11, 0xD2, 0x98, 0x4E, 0x52, 0x54, 0x00, 0xDC, 0x9E, 0x09 })));
+			cmd.AddHeader(new OBEXTarget(new Guid("F9EC7BC4-953C-11D2-984E-525400DC9E09")));
 			return cmd;
 		}
 

@@ -337,7 +337,7 @@ namespace DraraVex.OBEX
 				// there appears to be a problem with the bytes received
 				// the TC8560 adds a 0 character at the end
 				// so strip it before returning
-				while(ret.EndsWith("\0"))
+				while(ret.EndsWith("\0", StringComparison.Ordinal))
 					ret =ret.Substring(0, ret.Length -1);	
 				return ret;
 			}
@@ -377,14 +377,12 @@ namespace DraraVex.OBEX
 		public string Type{get{return GetTypeHeader();}set{SetTypeHeader(value);}}
 		
 		/// <summary>
-		/// Overided to sort and put Name, Type, Length and Body headers in this order.
+		/// Overided to sort and put Name, Type, Length, any other and Body headers in this order.
 		/// </summary>
 		protected override OBEXHeader [] GetSortedHeaders()
 		{
 			int i=0;
 			OBEXHeader hdr;
-			// The array is sized to all headers, but only Name, Type, Length and body headers are
-			// copied in, so the slots left over at the end stay null.
 			OBEXHeader [] hdrs=new OBEXHeader[base.HeadersCount];
 			hdr=GetHeader(OBEXHeaderType.OBEX_NAME);
 			if(hdr!=null)
@@ -395,6 +393,13 @@ namespace DraraVex.OBEX
 			hdr=GetHeader(OBEXHeaderType.OBEX_LENGTH);
 			if(hdr!=null)
 				hdrs[i++]=hdr;
+			// The other headers, those not placed above, keep their order from the list.
+			foreach(OBEXHeader tmp in fHeaders)
+			{
+				if (Array.IndexOf(hdrs, tmp, 0, i) == -1 && tmp.Type != OBEXHeaderType.OBEX_BODY &&
+						tmp.Type != OBEXHeaderType.OBEX_END_OF_BODY)
+					hdrs[i++]=tmp;
+			}
 			// Body and End Of Body keep their relative order from the list, which SetBodyHeaders
 			// creates in data order.
 			foreach(OBEXHeader tmp in fHeaders)

@@ -140,7 +140,8 @@ namespace DraraVex.OBEX
 				Stream.WriteByte((byte)((this.DataLen+3)>> 8));
 				Stream.WriteByte((byte)((this.DataLen+3)));				
 			}
-			Stream.Write(fData,0,this.DataLen);
+			if (fData != null)
+				Stream.Write(fData,0,this.DataLen);
 			return Stream.ToArray();
 		}
 		
@@ -156,7 +157,7 @@ namespace DraraVex.OBEX
 					return null;
 				}
 				string sRet = BTUtils.ByteArrayToStringUTF16(fData);
-				if (sRet.EndsWith("\0"))
+				if (sRet.EndsWith("\0", StringComparison.Ordinal))
 				{
 					return sRet.Substring(0,sRet.Length-1);
 				}
@@ -240,7 +241,7 @@ namespace DraraVex.OBEX
 					return null;
 				}
 				string sRet = BTUtils.ByteArrayToString(fData);
-				if (sRet.EndsWith("\0"))
+				if (sRet.EndsWith("\0", StringComparison.Ordinal))
 				{
 					return sRet.Substring(0,sRet.Length-1);
 				}

@@ -28,9 +28,9 @@ namespace DraraVex.OBEX.Headers
 		{}
 		public OBEXTarget(Guid aServiceID):base(OBEXHeaderType.OBEX_TARGET)
 		{
-			// The target is held as Guid.ToByteArray output, which puts the first three fields in
-			// little-endian order. ServiceID reads it back with the same layout.
-			fData = aServiceID.ToByteArray();
+			// The target is held in network order, as it goes on the wire; ServiceID reads it
+			// back the same way.
+			ServiceID = aServiceID;
 		}
 		public OBEXTarget(string TargetName):base(OBEXHeaderType.OBEX_TARGET)
 		{
@@ -38,8 +38,19 @@ namespace DraraVex.OBEX.Headers
 		}
 		public Guid ServiceID{
 			// Throws unless the header data is exactly 16 bytes.
-			get{return new Guid(fData);}
-			set{fData = value.ToByteArray();}
+			get{return new Guid(NetworkOrder((byte[])fData.Clone()));}
+			set{fData = NetworkOrder(value.ToByteArray());}
+		}
+		/// <summary>
+		/// Turns round the first three fields of a UUID's 16 bytes, which Guid keeps
+		/// least significant byte first, so they go from one order to the other.
+		/// </summary>
+		private static byte[] NetworkOrder(byte[] Uuid)
+		{
+			Array.Reverse(Uuid, 0, 4);
+			Array.Reverse(Uuid, 4, 2);
+			Array.Reverse(Uuid, 6, 2);
+			return Uuid;
 		}
 	}
 	/// <summary>

@@ -85,6 +85,14 @@ namespace DraraVex.OBEX.BIP
 				FormatElm = CreateImgFormat(Dom,ImgFormat);
 				CapabilitiesElm.AppendChild(FormatElm);
 			}
+			foreach(string AttFormat in m_AttFormats)
+			{
+				FormatElm = Dom.CreateNode(XmlNodeType.Element,"attachment-formats","");
+				XmlAttribute attr = Dom.CreateAttribute("content-type");
+				attr.Value = AttFormat;
+				FormatElm.Attributes.Append(attr);
+				CapabilitiesElm.AppendChild(FormatElm);
+			}
 		}
 		public string ToXMLString()
 		{

@@ -53,7 +53,7 @@ namespace DraraVex.OBEX.BIP
 			attr.Value = m_ImgDescriptor.Size.ToString();
 			elm.Attributes.Append(attr);
 			attr = Dom.CreateAttribute("pixel");
-			attr.Value = "160*120";
+			attr.Value = m_ImgDescriptor.Pixel;
 			elm.Attributes.Append(attr);
 			return elm;
 		}

@@ -256,7 +256,7 @@ namespace DraraVex.OBEX.Server
 				if (cmd == null)
 				{
 					// Client did not support OBEX successfully, avoid loops. 
-					break;
+					return false;
 				}
 			}
 

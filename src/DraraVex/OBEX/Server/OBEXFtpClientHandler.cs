@@ -9,12 +9,10 @@ namespace DraraVex.OBEX.Server
 	/// </summary>
 	public class OBEXFtpClientHandler : OBEXClientHandler
 	{
-		private static byte[] folderBrowsingUuid = new byte[] {0xF9, 0xEC, 0x7B, 0xC4, 0x95, 0x3C, 0x11, 0xD2,
-																  0x98, 0x4E, 0x52, 0x54, 0x00, 0xDC, 0x9E, 0x09};
 		/// <summary>
-		/// The id is built from the 16-byte target id of the OBEX folder-browsing service.
+		/// The target id of the OBEX folder-browsing service, as OBEXTarget.ServiceID reads it.
 		/// </summary>
-		private static Guid folderBrowsingId = new Guid(folderBrowsingUuid);
+		private static Guid folderBrowsingId = new Guid("F9EC7BC4-953C-11D2-984E-525400DC9E09");
 
 		private DirectoryInfo rootDir;
 		private DirectoryInfo currentDir;
@@ -392,9 +390,15 @@ namespace DraraVex.OBEX.Server
 				}
 				// Create overwrites an existing file of the same name.
 				FileStream stream = file.Create();
-				stream.Write(data, 0, data.Length);
-				stream.Flush();
-				stream.Close();
+				try
+				{
+					stream.Write(data, 0, data.Length);
+					stream.Flush();
+				}
+				finally
+				{
+					stream.Close();
+				}
 				currentDir.Refresh();
 				return OBEXRespCode.OBEX_OK;
 			}

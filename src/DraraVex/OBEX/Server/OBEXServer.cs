@@ -35,7 +35,8 @@ namespace DraraVex.OBEX.Server
 			// Each client gets its own thread running ProcessCommands; the thread is tracked so
 			// stop() can tell whether clients are still active.
 			System.Threading.Thread cThread = new System.Threading.Thread(new  System.Threading.ThreadStart(ObexHandler.ProcessCommands));
-			lThreads.Add(cThread);
+			lock(lThreads)
+				lThreads.Add(cThread);
 			cThread.Start();
 			return lThreads.Count;
 		}
@@ -59,6 +60,8 @@ namespace DraraVex.OBEX.Server
 				mStart = true;
 				InitSocket();
 				RegisterService();
+				// Taken off first, so after a stop() and a new start() each client gets one handler.
+				OnNewClient-= new NewClientHandler(OnClientConnected);
 				OnNewClient+= new NewClientHandler(OnClientConnected);
 				mainLoop = new System.Threading.Thread( new System.Threading.ThreadStart(ListenLoop));
 				mainLoop.Start();
@@ -73,12 +76,15 @@ namespace DraraVex.OBEX.Server
 				// mStart is cleared first so the listen loop ends even when stop returns false
 				// because a client thread is still alive.
 				mStart = false;
-				for( int c=0;c<lThreads.Count;c++)
+				lock(lThreads)
 				{
-					if(((System.Threading.Thread)lThreads[c]).IsAlive)
-						return false;
+					for( int c=0;c<lThreads.Count;c++)
+					{
+						if(((System.Threading.Thread)lThreads[c]).IsAlive)
+							return false;
+					}
+					lThreads.Clear();
 				}
-				lThreads.Clear();
 				if(mainLoop!=null)
 				{
 					// Join can block for up to the 2000 ms listen timeout while holding the lock.
