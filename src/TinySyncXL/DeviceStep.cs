@@ -25,7 +25,7 @@ namespace TinySyncXL
 		}
 
 		/// <summary>
-		/// Passed to BtScanner as useCache: true lists the remembered devices without an inquiry.
+		/// True runs an inquiry; false lists the remembered devices without one (BtScanner's useCache).
 		/// </summary>
 		public bool DoFullSearch
 		{
@@ -41,7 +41,7 @@ namespace TinySyncXL
 			this.Cursor = Cursors.WaitCursor;
 			try
 			{
-				RemoteDevice[] devices = new BtScanner(m_DoFullSearch).GetDeviceList();
+				RemoteDevice[] devices = new BtScanner(!m_DoFullSearch).GetDeviceList();
 				if (devices != null)
 					deviceList.Items.AddRange(devices);
 				if (deviceList.Items.Count == 0)

@@ -75,7 +75,7 @@ namespace TinySyncXL
 
 		/// <summary>
 		/// Runs off the UI thread, so every control update goes through the marshalling helpers.
-		/// Exceptions are swallowed; the finally block still enables Close.
+		/// A failure is shown in the status bar; the finally block still enables Close.
 		/// </summary>
 		private void RunndTheDamnThing()
 		{
@@ -85,26 +85,27 @@ namespace TinySyncXL
 				XLHelper.CreateStructuredFile(output_file);
 				SetStatusBar(output_file + " created\nreading contacts...");
 				ContactsManager cMgr = syncClient.ManageContacts();
-				// The handler is attached only for the contact download so progress counts records
-				// as they arrive.
+				// The handler is attached for the contact download so progress counts records as
+				// they arrive; the finally block takes it off, even when the download fails.
 				syncClient.OnRecvResponse+=new OBEXClient.OnReceivingResponse(syncClient_OnRecvResponse);
 				num_records=0;
 				// Clears the carry-over buffer so a partial card from an earlier run is not
 				// counted.
 				fileData="";
 				byte[] records = cMgr.GetAllContacts();
-				syncClient.OnRecvResponse-=new OBEXClient.OnReceivingResponse(syncClient_OnRecvResponse);
 				SetStatusBar("parsing contacts...");
 				VCard[] contacts = vCardParser.GetCards(records);
 				SetStatusBar(contacts.Length + " contacts parsed\nexporting to file");
 				int num_exp = XLHelper.ExportContacts(output_file,contacts);
 				SetStatusBar(num_exp + " records added.\nDone!");
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				SetStatusBar("export failed:\n" + ex.Message);
 			}
 			finally
 			{
+				syncClient.OnRecvResponse-=new OBEXClient.OnReceivingResponse(syncClient_OnRecvResponse);
 				EnableCloseButton();
 				
 			}

@@ -26,15 +26,15 @@ namespace TinySyncXL
 
 		#region Protected Methods
 		/// <summary>
-		/// Passes the choice on to DeviceStep before the wizard moves on; the first button is the
-		/// previously used devices option.
+		/// Passes the choice on to DeviceStep before the wizard moves on; the second button is the
+		/// search again option.
 		/// </summary>
 		private void ScannerStepWizardStep_ValidateStep(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// GetStep returns an object looked up by name, so the cast needs a step registered as
 			// "DeviceStep" of type DeviceStep.
 			DeviceStep ds=(DeviceStep)Wizard.GetStep("DeviceStep");
-			ds.DoFullSearch=this.radioButton1.Checked;
+			ds.DoFullSearch=this.radioButton2.Checked;
 		}
 
 

@@ -143,19 +143,11 @@ namespace TinySyncXL.Tests
 			}
 		}
 
-		[Fact]
-		public void ExportsThePhonesContactsToAnXlsFileAndFinishes()
+		/// <summary>
+		/// Presses "export to file ..." with Answer on a timer, until the progress form is closed.
+		/// </summary>
+		void Export()
 		{
-			ListBox list = ToDevice("radioButton1", "Phone");
-			Assert.Equal(1, list.Items.Count);
-			WaitFor(Find("ConnectStep", "label1"), "Your Phone device is now connected!");
-			Assert.Contains("1234 RA Phone", File.ReadAllText(m_Radio));
-			Assert.Equal("Ambertide", Find("ConnectStep", "lManu").Text);
-			Assert.Equal("AT-560 Slide", Find("ConnectStep", "lDev").Text);
-			Assert.Equal("R2C014", Find("ConnectStep", "lSWVer").Text);
-			Assert.Equal("350000112233445", Find("ConnectStep", "lDevSerial").Text);
-			Click("nextButton");
-
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 100;
 			timer.Tick += new EventHandler(Answer);
@@ -169,6 +161,21 @@ namespace TinySyncXL.Tests
 			{
 				timer.Dispose();
 			}
+		}
+
+		[Fact]
+		public void ExportsThePhonesContactsToAnXlsFileAndFinishes()
+		{
+			ListBox list = ToDevice("radioButton1", "Phone");
+			Assert.Equal(1, list.Items.Count);
+			WaitFor(Find("ConnectStep", "label1"), "Your Phone device is now connected!");
+			Assert.Contains("1234 RA Phone", File.ReadAllText(m_Radio));
+			Assert.Equal("Ambertide", Find("ConnectStep", "lManu").Text);
+			Assert.Equal("AT-560 Slide", Find("ConnectStep", "lDev").Text);
+			Assert.Equal("R2C014", Find("ConnectStep", "lSWVer").Text);
+			Assert.Equal("350000112233445", Find("ConnectStep", "lDevSerial").Text);
+			Click("nextButton");
+			Export();
 			Assert.Equal("8 records added.\nDone! / 8 of 8", m_Exported);
 			Click("nextButton");
 			Assert.False(m_Wizard.Visible);
@@ -186,6 +193,17 @@ namespace TinySyncXL.Tests
 				Assert.Equal("Alma Fenwick", xls.GetString(0));
 				Assert.Equal("+447700900101", xls.GetString(1));
 			}
+		}
+
+		[Fact]
+		public void ExportShowsWhyItFailed()
+		{
+			ToDevice("radioButton1", "Phone");
+			WaitFor(Find("ConnectStep", "label1"), "Your Phone device is now connected!");
+			Click("nextButton");
+			StopPhone();
+			Export();
+			Assert.StartsWith("export failed:\n", m_Exported);
 		}
 
 		[Fact]
