@@ -14,7 +14,7 @@ namespace DraraVex
 		private const int AF_BTH = 32;
 		private const int SOCK_STREAM = 1;
 		private const int BTHPROTO_RFCOMM = 3;
-		private const int SHUTDOWN_HOW = 2;
+		private const int SD_BOTH = 2;
 		private static readonly IntPtr INVALID_SOCKET = new IntPtr(-1);
 
 		private ObexIdentity   mBtAddress;
@@ -35,9 +35,9 @@ namespace DraraVex
 		
 		internal BTClientConnection (IntPtr theSock) : base(theSock) {}
 		
-		internal BTClientConnection (ObexIdentity BtAddrr)
+		internal BTClientConnection (ObexIdentity BtAddress)
 		{
-			mBtAddress = BtAddrr;
+			mBtAddress = BtAddress;
 		}
 		#region ClientConnection
 
@@ -66,7 +66,7 @@ namespace DraraVex
 		void ClientConnection.disconnect() 
 		{
 			if (mSock != INVALID_SOCKET ) {
-				WinsockNative.shutdown(mSock, SHUTDOWN_HOW );
+				WinsockNative.shutdown(mSock, SD_BOTH );
 				WinsockNative.closesocket( mSock );
 				mSock = INVALID_SOCKET;
 			}

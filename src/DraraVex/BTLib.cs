@@ -128,10 +128,6 @@ namespace DraraVex
   /// SetLastError, so GetLastSocketError reads the error code left by the most recent call.
   /// </summary>
   internal class WinsockNative{
-    /// <summary>
-    /// This is the byte count passed as the address length to connect and bind. Callers must size
-    /// address buffers to match it.
-    /// </summary>
     public const int SockAddrSize = 16;
     /// <summary>
     /// The socket and accept imports return IntPtr, so failure is compared against this value as a
@@ -139,12 +135,12 @@ namespace DraraVex
     /// </summary>
     public const int InvalidSocket = -1;
     /// <summary>
-    /// The lookup codes below are compared against GetLastSocketError after WSALookupServiceNext.
-    /// One of them marks the end of the result set rather than a real failure.
+    /// Winsock error codes as GetLastSocketError returns them; WsaENoMoreResults marks the end of
+    /// a lookup's result set rather than a real failure.
     /// </summary>
     public const int WsaNoData = 11004;
     public const int WsaENoMore = 10102;
-    public const int WsaERefused = 10110;
+    public const int WsaENoMoreResults = 10110;
     public const int WsaEWouldBlock = 10035;
     public const int WsaETimedOut = 10060;
     public const int WsaEMsgSize = 10040;

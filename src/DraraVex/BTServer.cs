@@ -26,58 +26,59 @@ namespace DraraVex
 			return rec.GetRecordBytes();
 		}
 		/// <summary>
-		/// 128 is placed in fCodService of the record header; derived servers can override it.
+		/// The class of device service bits placed in fCodService of the record header, 128 (object
+		/// transfer); derived servers can override it.
 		/// </summary>
-		internal virtual uint GetMaxPacketSize(){return 128;}
+		internal virtual uint GetCodService(){return 128;}
 		internal int RegisterService()
 		{
 			byte [] SDPBlob =CreateServiceRecord();
 			NativeBlobHeader ServiceHeader;
 			ServiceHeader=new NativeBlobHeader();
-			IntPtr pszVersion;
-			IntPtr pszHandle;
-			pszVersion=Marshal.AllocCoTaskMem(4);
-			pszHandle=Marshal.AllocCoTaskMem(4);
+			IntPtr pVersion;
+			IntPtr pRecordHandle;
+			pVersion=Marshal.AllocCoTaskMem(4);
+			pRecordHandle=Marshal.AllocCoTaskMem(4);
 			// A zero record handle is passed in when registering the record.
-			Marshal.WriteInt32(pszHandle, 0);
-			Marshal.WriteInt32(pszVersion,1);
-			ServiceHeader.pSdpVersion=pszVersion;
-			ServiceHeader.pRecordHandle=pszHandle;
+			Marshal.WriteInt32(pRecordHandle, 0);
+			Marshal.WriteInt32(pVersion,1);
+			ServiceHeader.pSdpVersion=pVersion;
+			ServiceHeader.pRecordHandle=pRecordHandle;
 			ServiceHeader.ulRecordLength= (uint) SDPBlob.Length;			
 			ServiceHeader.Reserved=new uint[5];
-			ServiceHeader.fCodService=GetMaxPacketSize();
-			uint Marsh =(uint) (Marshal.SizeOf(ServiceHeader)+ SDPBlob.Length);
-			IntPtr InPtr = Marshal.AllocCoTaskMem((int)Marsh);				
-			Marshal.StructureToPtr(ServiceHeader, InPtr, false);
+			ServiceHeader.fCodService=GetCodService();
+			uint blobSize =(uint) (Marshal.SizeOf(ServiceHeader)+ SDPBlob.Length);
+			IntPtr pSetService = Marshal.AllocCoTaskMem((int)blobSize);				
+			Marshal.StructureToPtr(ServiceHeader, pSetService, false);
 			// The SDP record bytes go right after the header in the same block, which is how the
 			// blob is laid out.
-			Marshal.Copy(SDPBlob, 0, new IntPtr(InPtr.ToInt64() + Marshal.SizeOf(ServiceHeader)), SDPBlob.Length);
+			Marshal.Copy(SDPBlob, 0, new IntPtr(pSetService.ToInt64() + Marshal.SizeOf(ServiceHeader)), SDPBlob.Length);
 			SdpRecordStruct Blob;
 			Blob=new SdpRecordStruct();
-			Blob.cbSize =Marsh;
-			Blob.pBlobData =InPtr;
-			IntPtr InPtr1 = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(SdpRecordStruct)));
-			Marshal.StructureToPtr(Blob, InPtr1, false);
+			Blob.cbSize =blobSize;
+			Blob.pBlobData =pSetService;
+			IntPtr pBlob = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(SdpRecordStruct)));
+			Marshal.StructureToPtr(Blob, pBlob, false);
 			ServiceQueryStruct QuerySetInfo;
 			QuerySetInfo=new ServiceQueryStruct();
 			QuerySetInfo.dwNameSpace =16; // BTH namespace
 			QuerySetInfo.dwSize =Marshal.SizeOf(typeof(ServiceQueryStruct));
-			QuerySetInfo.lpBlob =InPtr1; 
-			IntPtr InPtr2 = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(ServiceQueryStruct)));
-			Marshal.StructureToPtr(QuerySetInfo, InPtr2, false);
+			QuerySetInfo.lpBlob =pBlob; 
+			IntPtr pQuerySet = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(ServiceQueryStruct)));
+			Marshal.StructureToPtr(QuerySetInfo, pQuerySet, false);
 			// All the blocks are freed right after SetService returns or throws, so registration
 			// must not keep pointers to them.
 			try
 			{
-				btSock.SetService(InPtr2, SendFlags.SERVICE_REGISTER, 0);
+				btSock.SetService(pQuerySet, SendFlags.SERVICE_REGISTER, 0);
 			}
 			finally
 			{
-				Marshal.FreeCoTaskMem(InPtr2);
-				Marshal.FreeCoTaskMem(InPtr1);
-				Marshal.FreeCoTaskMem(InPtr);
-				Marshal.FreeCoTaskMem(pszVersion);
-				Marshal.FreeCoTaskMem(pszHandle);				
+				Marshal.FreeCoTaskMem(pQuerySet);
+				Marshal.FreeCoTaskMem(pBlob);
+				Marshal.FreeCoTaskMem(pSetService);
+				Marshal.FreeCoTaskMem(pVersion);
+				Marshal.FreeCoTaskMem(pRecordHandle);				
 			}
 			return 0;			
 		}
@@ -86,7 +87,7 @@ namespace DraraVex
 		public virtual void InitSocket()
 		{
 			this.LocalAddress=new ObexIdentity();
-			LocalAddress.Sequence= ObexIdentity.DefaultSequence;
+			LocalAddress.Port= ObexIdentity.AnyPort;
 			btSock.bind(this.LocalAddress);
 			// The bound address is read back to learn the channel given by the stack;
 			// CreateServiceRecord uses it.

@@ -47,9 +47,9 @@ namespace DraraVex
 			listen(MaxListenBacklog);
 		}
 
-		internal void SetService (IntPtr Handle, SendFlags Op, int Flag) 
+		internal void SetService (IntPtr QuerySet, SendFlags Op, int Flag) 
 		{
-			if (WinsockNative.WSASetService (Handle,Op, Flag) !=0)
+			if (WinsockNative.WSASetService (QuerySet,Op, Flag) !=0)
 				throw new SocketException(WinsockNative.GetLastSocketError());
 		}
 		/// <summary>

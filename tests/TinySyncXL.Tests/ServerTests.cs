@@ -213,7 +213,7 @@ namespace TinySyncXL.Tests
 			m_Server.OnNewCommand += new OBEXServer.OBEXCOmmandHandler(Answer);
 			m_Server.start();
 			ObexIdentity channel = new ObexIdentity(Convert.ToUInt64(Local.Replace(":", ""), 16), Guid.Empty);
-			channel.Sequence = m_Server.LocalAddress.Sequence;
+			channel.Port = m_Server.LocalAddress.Port;
 			BTClientConnection conn = new BTClientConnection(channel);
 			((ClientConnection)conn).connect();
 			conn.SetRecvTimeout(5000);

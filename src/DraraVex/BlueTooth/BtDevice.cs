@@ -25,10 +25,10 @@ namespace DraraVex.BlueTooth
 		{
 			BtDeviceInfo bDevInfo=(BtDeviceInfo)DeviceInfo;
 			ObexIdentity saddr_bt=new ObexIdentity();
-			saddr_bt.ObjectId =bDevInfo.BtAddress;
+			saddr_bt.Address =bDevInfo.BtAddress;
 			// -1 leaves the channel unset so it is looked up from the service UUID.
-			saddr_bt.Sequence = -1;
-			saddr_bt.Uuid = ServiceID;
+			saddr_bt.Port = ObexIdentity.AnyPort;
+			saddr_bt.ServiceClassId = ServiceID;
 			IntPtr authHandle=(IntPtr)0;
 			BTClientConnection bConn=null;
 			// The handle lets the static callback find this object; it is freed once
@@ -38,7 +38,7 @@ namespace DraraVex.BlueTooth
 			{
 				// Register and authenticate the device here
 				BtDeviceInfoStruct devInfo=new BtDeviceInfoStruct(); 
-				devInfo.Address.Value=saddr_bt.ObjectId;
+				devInfo.Address.Value=saddr_bt.Address;
 				devInfo.dwSize=(uint) Marshal.SizeOf(devInfo);
 				BluetoothApi.BluetoothRegisterForAuthentication(ref devInfo, ref authHandle, AuthCallback, (IntPtr) currObj);		
 				// open the connection
@@ -65,14 +65,14 @@ namespace DraraVex.BlueTooth
 		/// </summary>
 		private static readonly AuthenticationCallback AuthCallback = new AuthenticationCallback(BtDevice.OnAuthenticationReceived);
 
-		private static bool OnAuthenticationReceived( IntPtr hand, ref BtDeviceInfoStruct info)
+		private static bool OnAuthenticationReceived( IntPtr param, ref BtDeviceInfoStruct info)
 		{
-			IntPtr resp=(IntPtr) 0;
+			IntPtr radio=(IntPtr) 0;
 			// info contains the information about the device that is attempting to 
 			// authenticate
 			BtDeviceInfo dInfo = new BtDeviceInfo(info);
 			// param contains the local device object
-			System.Runtime.InteropServices.GCHandle gch=(System.Runtime.InteropServices.GCHandle) hand;
+			System.Runtime.InteropServices.GCHandle gch=(System.Runtime.InteropServices.GCHandle) param;
 			// The callback context is the GCHandle passed at registration, which leads back to the
 			// BtDevice that connects.
 			BtDevice devObj=(BtDevice) gch.Target;
@@ -81,7 +81,7 @@ namespace DraraVex.BlueTooth
 			if(devObj.OnDeviceAuthRequest!=null)
 				response=devObj.OnDeviceAuthRequest(dInfo);
 			// ask the system to send the response back
-			BluetoothApi.BluetoothSendAuthenticationResponse(resp, ref info, response);					
+			BluetoothApi.BluetoothSendAuthenticationResponse(radio, ref info, response);					
 			return true;
 		}
 
@@ -90,17 +90,16 @@ namespace DraraVex.BlueTooth
 		/// </summary>
 		public override ServiceInfo []  GetServiceList()
 		{
-			int ret, err, pes;
+			int ret, err, bufferLength;
 			// LUP_FLUSHCACHE makes the lookup ask the device again instead of using cached
 			// records.
-			AccessFlags flags=AccessFlags.HighBit | AccessFlags.Bit12 | AccessFlags.LowNibbleMask;			
-			IntPtr SVCHAND=(IntPtr)0; // service handle
+			AccessFlags flags=AccessFlags.LUP_RES_SERVICE | AccessFlags.LUP_FLUSHCACHE | AccessFlags.LUP_RETURN_ALL;			
+			IntPtr lookupHandle=(IntPtr)0;
 			
 			// create the query info
 			ServiceQueryStruct qSet=new ServiceQueryStruct();
 			WsaData wsaData;
 			ArrayList serviceList=new ArrayList();
-			// 16 is the Bluetooth namespace, as the trailing comment notes.
 			qSet.dwNameSpace = 16;	// Bluetooth namespace
 			qSet.dwSize=Marshal.SizeOf(qSet);
 			ServiceInfo sInfo;
@@ -123,20 +122,20 @@ namespace DraraVex.BlueTooth
 				}
 				qSet.lpszContext=((BtDeviceInfo)DeviceInfo).GetAddressString();
 				Marshal.StructureToPtr(qSet, pqs, false);
-				ret = WinsockNative.WSALookupServiceBegin(pqs, flags, out SVCHAND);
-				if (ret != 0 || SVCHAND== (IntPtr)0)
+				ret = WinsockNative.WSALookupServiceBegin(pqs, flags, out lookupHandle);
+				if (ret != 0 || lookupHandle== (IntPtr)0)
 				{
 					err=WinsockNative.GetLastSocketError();
 					// These two errors are treated as an empty result rather than a failure, so
 					// the method returns null.
-					if(err==10108 || err==11004)
+					if(err==10108 || err==WinsockNative.WsaNoData)
 						err=0;
 				}
 
 				// Use NameSpaceLookup Service to list remote device
 				Marshal.Copy(buffer,0,pBuf,2048);
-				pes = 2048; // buffer size
-				while ((err==0) && (WinsockNative.WSALookupServiceNext(SVCHAND, flags, ref pes, pBuf) == 0))
+				bufferLength = 2048; // buffer size
+				while ((err==0) && (WinsockNative.WSALookupServiceNext(lookupHandle, flags, ref bufferLength, pBuf) == 0))
 				{
 					ServiceQueryStruct tmp =(ServiceQueryStruct) Marshal.PtrToStructure(pBuf, typeof(ServiceQueryStruct));
 					sInfo=new ServiceInfo();
@@ -145,9 +144,9 @@ namespace DraraVex.BlueTooth
 					sInfo.SDPRecord =(SdpRecordStruct) Marshal.PtrToStructure(tmp.lpBlob, typeof(SdpRecordStruct));
 					serviceList.Add(sInfo);
 					// The buffer is cleared and its size reset before each next call, because the
-					// call writes the used size into pes.
+					// call writes the used size into bufferLength.
 					Marshal.Copy(buffer,0,pBuf,2048);
-					pes = 2048; // buffer size
+					bufferLength = 2048; // buffer size
 				}			
 			}
 			finally
@@ -155,8 +154,8 @@ namespace DraraVex.BlueTooth
 				Marshal.FreeCoTaskMem(pqs);
 				Marshal.FreeCoTaskMem(pGuid);
 				Marshal.FreeCoTaskMem(pBuf);
-				if (SVCHAND!=(IntPtr)0)
-					WinsockNative.WSALookupServiceEnd(SVCHAND);
+				if (lookupHandle!=(IntPtr)0)
+					WinsockNative.WSALookupServiceEnd(lookupHandle);
 				WinsockNative.WSACleanup();
 			}
 			// No services found gives null, not an empty array.
@@ -171,16 +170,16 @@ namespace DraraVex.BlueTooth
 			UInt32 BufLen=0;
 			BtDeviceInfoStruct deviceInfo;
 			deviceInfo=new BtDeviceInfoStruct();
-			IntPtr nix=(IntPtr)0;
-			deviceInfo.Address.Value= (UInt64) UInt64.Parse(this.DeviceInfo.Address);
+			IntPtr radio=(IntPtr)0;
+			deviceInfo.Address.Value= UInt64.Parse(this.DeviceInfo.Address);
 			deviceInfo.dwSize = (UInt32) Marshal.SizeOf(deviceInfo);
-			UInt32 err= BluetoothApi.BluetoothEnumerateInstalledServices(nix, ref deviceInfo, ref BufLen, (Guid [])null);
+			UInt32 err= BluetoothApi.BluetoothEnumerateInstalledServices(radio, ref deviceInfo, ref BufLen, (Guid [])null);
 			// 0xEA is the more-data error, which the first call, with no buffer, returns together
 			// with the count needed.
 			if(err!=0x000000ea)
 				return null;
 			Guid [] ret=new Guid[BufLen];
-			err= BluetoothApi.BluetoothEnumerateInstalledServices(nix, ref deviceInfo, ref BufLen, ret);
+			err= BluetoothApi.BluetoothEnumerateInstalledServices(radio, ref deviceInfo, ref BufLen, ret);
 			return ret;
 		}
 	}

@@ -48,9 +48,9 @@ namespace DraraVex.BlueTooth
 		internal string GetAddressString()
 		{
 			DeviceRecord addr = new DeviceRecord();
-			addr.Kind = WinsockNative.AfBluetooth;
+			addr.AddressFamily = WinsockNative.AfBluetooth;
 			addr.Address = m_Info.Address.Value;
-			addr.Data = new byte[16];
+			addr.ServiceClassId = new byte[16];
 			StringBuilder str = new StringBuilder(64);
 			int len = str.Capacity;
 			if (WinsockNative.WSAAddressToString(ref addr, Marshal.SizeOf(addr), IntPtr.Zero, str, ref len) != 0)
@@ -61,7 +61,7 @@ namespace DraraVex.BlueTooth
 		/// <summary>
 		/// The structure a device search fills, with its size set.
 		/// </summary>
-		internal BtDeviceInfoStruct yb()
+		internal BtDeviceInfoStruct ToNative()
 		{
 			return m_Info;
 		}

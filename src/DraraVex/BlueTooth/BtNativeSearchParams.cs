@@ -10,20 +10,20 @@ namespace DraraVex.BlueTooth
 	internal struct BtNativeSearchParams
 	{
 		/// <summary>size of the structure</summary>
-		internal uint jg;
+		internal uint dwSize;
 		/// <summary>return authenticated devices</summary>
-		[MarshalAs(UnmanagedType.Bool)]  internal bool jh;
+		[MarshalAs(UnmanagedType.Bool)]  internal bool fReturnAuthenticated;
 		/// <summary>return remembered devices</summary>
-		[MarshalAs(UnmanagedType.Bool)]  internal bool ji;
+		[MarshalAs(UnmanagedType.Bool)]  internal bool fReturnRemembered;
 		/// <summary>return unknown devices</summary>
-		[MarshalAs(UnmanagedType.Bool)]  internal bool jj;
+		[MarshalAs(UnmanagedType.Bool)]  internal bool fReturnUnknown;
 		/// <summary>return connected devices</summary>
-		[MarshalAs(UnmanagedType.Bool)]  internal bool jk;
+		[MarshalAs(UnmanagedType.Bool)]  internal bool fReturnConnected;
 		/// <summary>issue a new inquiry</summary>
-		[MarshalAs(UnmanagedType.Bool)]  internal bool jl;
+		[MarshalAs(UnmanagedType.Bool)]  internal bool fIssueInquiry;
 		/// <summary>inquiry timeout in units of 1.28 seconds</summary>
-		internal byte jm;
+		internal byte cTimeoutMultiplier;
 		/// <summary>radio to search on, zero for all</summary>
-		internal IntPtr jn;
+		internal IntPtr hRadio;
 	}
 }

@@ -85,7 +85,7 @@ namespace DraraVex.BlueTooth
 				MySrchParam.ReturnUnknown = this.ReturnUnknown;
 				MySrchParam.SearchTimeOut = this.SearchTimeOut;
 				
-				BtDeviceInfoStruct p = info.yb();
+				BtDeviceInfoStruct p = info.ToNative();
 
                 BtNativeSearchParams SearchParams = MySrchParam.ToNative();
 				

@@ -12,7 +12,7 @@ namespace DraraVex.BlueTooth
 		bool m_ReturnAuthenticated;
 		bool m_ReturnRemembered;
 		bool m_ReturnUnknown;
-		bool m_ReturnConnectd;
+		bool m_ReturnConnected;
 		double m_SearchTimeOut;
 		BtHandle m_hRadio;
 
@@ -46,8 +46,8 @@ namespace DraraVex.BlueTooth
 
 		public bool ReturnConnected
 		{
-			get{return this.m_ReturnConnectd;}
-			set{this.m_ReturnConnectd = value;}
+			get{return this.m_ReturnConnected;}
+			set{this.m_ReturnConnected = value;}
 		}
 
 		internal BtNativeSearchParams ToNative()
@@ -58,40 +58,40 @@ namespace DraraVex.BlueTooth
 			// 10.24 becomes 8 and 1.0 becomes 0.
 			if (this.m_SearchTimeOut != MAX_SEARCH_TIME)
 			{
-				SearchParam.jm = (byte)(this.m_SearchTimeOut / 1.28);
+				SearchParam.cTimeoutMultiplier = (byte)(this.m_SearchTimeOut / 1.28);
 			}
 			else
 			{
 				// A timeout of -1 asks for the longest period, 45 units.
-				SearchParam.jm = 45; // max search period
+				SearchParam.cTimeoutMultiplier = 45; // max search period
 			}
 			// The native structure's size has to be filled in before it is passed to the native
 			// call.
-			SearchParam.jg = (uint) Marshal.SizeOf(SearchParam);
+			SearchParam.dwSize = (uint) Marshal.SizeOf(SearchParam);
 
 			// Zero means read the cache only; any other value, including -1, runs a fresh inquiry.
 			if (m_SearchTimeOut == 0)
 			{
-				SearchParam.jl = false; // use cache
+				SearchParam.fIssueInquiry = false; // use cache
 			}
 			else
 			{
-				SearchParam.jl = true; // get new devices
+				SearchParam.fIssueInquiry = true; // get new devices
 			}
 
-			SearchParam.jh = this.m_ReturnAuthenticated;
-			SearchParam.jk = this.m_ReturnConnectd;
-			SearchParam.ji = this.m_ReturnRemembered;
-			SearchParam.jj = this.m_ReturnUnknown;
+			SearchParam.fReturnAuthenticated = this.m_ReturnAuthenticated;
+			SearchParam.fReturnConnected = this.m_ReturnConnected;
+			SearchParam.fReturnRemembered = this.m_ReturnRemembered;
+			SearchParam.fReturnUnknown = this.m_ReturnUnknown;
 
 			if (m_hRadio != null)
 			{
-				SearchParam.jn = this.m_hRadio.HandleValue;
+				SearchParam.hRadio = this.m_hRadio.HandleValue;
 			}
 			else
 			{
 				// With no radio handle, a zero handle is passed.
-				SearchParam.jn = BtHandle.NullHandle;
+				SearchParam.hRadio = BtHandle.NullHandle;
 			}
 
 			return SearchParam;

@@ -8,7 +8,7 @@ namespace DraraVex.Comm
 	public class ServiceInfo
 	{
 		string sName;
-		Guid ServiceUUID;
+		Guid m_ServiceID;
 		SdpRecordStruct m_SDPRecord;
 
 		internal SdpRecordStruct SDPRecord
@@ -25,8 +25,8 @@ namespace DraraVex.Comm
 
 		public virtual Guid ServiceID
 		{
-			get {return this.ServiceUUID;}
-			set {this.ServiceUUID = value;}
+			get {return this.m_ServiceID;}
+			set {this.m_ServiceID = value;}
 		}
 	
 		public override string ToString()

@@ -98,8 +98,6 @@ namespace DraraVex.SDP
 		/// <param name="AttribData">The data that the attribute will hold.</param>
 		public SDPAttribute(SDPAttributeIDs AttribID, DataElement AttribData)
 		{
-			// The enum value is cast to ushort, so any SDPAttributeIDs value above 0xFFFF would be
-			// truncated here.
 			_AttributeID = new UINTDataElement((ushort)AttribID);
 			_Value = AttribData;
 		}
@@ -168,10 +166,10 @@ namespace DraraVex.SDP
 			if (StackSize > 2)	//When SS>2 We use OBEX protocol
 			{
 				// OBEX takes no parameters here, so its sequence holds only the UUID.
-				UUID16DataElement OpexUUID = new UUID16DataElement(ServiceUUID.OBEX_PROTOCOL_UUID);
+				UUID16DataElement ObexUUID = new UUID16DataElement(ServiceUUID.OBEX_PROTOCOL_UUID);
 				DataSeqElement obex = new DataSeqElement();
 				
-				obex.AddElement(OpexUUID);
+				obex.AddElement(ObexUUID);
 				ProtocolStack.AddElement(obex);
 			}
 			
@@ -480,7 +478,7 @@ namespace DraraVex.SDP
 		{
 			// Attribute 0x0303 carries the supported formats list; it is built fresh on each call
 			// around the shared list and is added after the standard attributes.
-			SDPAttribute Formats = new SDPAttribute((ushort)0x0303,_SupportedFormatsList);
+			SDPAttribute Formats = new SDPAttribute(SDPAttributeIDs.SUPPORTED_FORMATS,_SupportedFormatsList);
             SDPAttribute[] Specs = new SDPAttribute[1];
 			Specs[0] = Formats;
 			return base.GetRecordBytes(Specs);
@@ -516,10 +514,10 @@ namespace DraraVex.SDP
 			SDPAttribute ProfilesDescrList = SDPAttribute.GetBTProfileDescr(ServiceUUID.ImagingServiceClass_UUID);
 			// Each imaging value has its own fixed width: one byte, 16 bits, 32 bits (u suffix)
 			// and 64 bits (ul suffix), and the chosen type sets the size written.
-			UINTDataElement TransCapaList = new UINTDataElement((byte)9);
-			UINTDataElement imgSpecMaxSize = new UINTDataElement((ushort)0x0109);
-			UINTDataElement Capabilities = new UINTDataElement(0x00006fffu);
-			UINTDataElement Functions = new UINTDataElement(0x20000000ul);
+			UINTDataElement SupportedCaps = new UINTDataElement((byte)9);
+			UINTDataElement SupportedFeatures = new UINTDataElement((ushort)0x0109);
+			UINTDataElement SupportedFuncs = new UINTDataElement(0x00006fffu);
+			UINTDataElement SupportedSize = new UINTDataElement(0x20000000ul);
 
 			AddAttribute(RecordHandle);
 			AddAttribute(ServiceClassIDList);
@@ -528,10 +526,10 @@ namespace DraraVex.SDP
 			AddAttribute(ProfilesDescrList);
 			// The four imaging attributes 0x0310 to 0x0313 are appended after the standard five,
 			// in ascending ID order.
-			AddAttribute(new SDPAttribute((ushort)0x0310,TransCapaList));
-			AddAttribute(new SDPAttribute((ushort)0x0311,imgSpecMaxSize));
-			AddAttribute(new SDPAttribute((ushort)0x0312,Capabilities));
-			AddAttribute(new SDPAttribute((ushort)0x0313,Functions));
+			AddAttribute(new SDPAttribute(SDPAttributeIDs.SUPPORTED_CAPS,SupportedCaps));
+			AddAttribute(new SDPAttribute(SDPAttributeIDs.SUPPORTED_FEATURES,SupportedFeatures));
+			AddAttribute(new SDPAttribute(SDPAttributeIDs.SUPPORTED_FUNCS,SupportedFuncs));
+			AddAttribute(new SDPAttribute(SDPAttributeIDs.SUPPORTED_SIZE,SupportedSize));
 
 			// Marshals the sequence directly rather than calling the base override, which would
 			// call Reset and rebuild only the standard attributes.

@@ -22,7 +22,7 @@ namespace DraraVex.OBEX.Server
 
 		internal override byte[] CreateServiceRecord()
 		{
-			BIPSDPRecord sdpr = new BIPSDPRecord((byte)LocalAddress.Sequence);
+			BIPSDPRecord sdpr = new BIPSDPRecord((byte)LocalAddress.Port);
 			return sdpr.GetRecordBytes();
 		}
 

@@ -38,7 +38,7 @@ namespace DraraVex.OBEX.Server
 		internal override byte[] CreateServiceRecord()
 		{					
 			// The port is cast to byte, so only channel numbers up to 255 survive.
-			OPPSDPRecord rec = new OPPSDPRecord((byte)LocalAddress.Sequence);
+			OPPSDPRecord rec = new OPPSDPRecord((byte)LocalAddress.Port);
 			rec.AddFormat(0xff);
 			return rec.GetRecordBytes();
 		}

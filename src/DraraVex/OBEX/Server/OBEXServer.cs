@@ -117,7 +117,7 @@ namespace DraraVex.OBEX.Server
 
 		internal override byte [] CreateServiceRecord()
 		{
-			FTPSDPRecord sdpr=new FTPSDPRecord((byte) LocalAddress.Sequence);
+			FTPSDPRecord sdpr=new FTPSDPRecord((byte) LocalAddress.Port);
 			return sdpr.GetRecordBytes();
 		}
 

@@ -17,26 +17,22 @@ namespace DraraVex
 
 	internal enum AccessFlags
 	{
-		Bit0 = 1,
-		Bit1 = 2,
-		Bit2 = 4,
-		Bit3 = 8,
-		Bit4 = 0x10,
-		Bit5 = 0x20,
-		Bit6 = 0x40,
-		Bit7 = 0x80,
-		Bit8 = 0x100,
-		Bit9 = 0x200,
-		Bit10 = 0x400,
-		Bit11 = 0x800,
-		/// <summary>
-		/// Despite its name this mask covers Bit4 through Bit11 (0xff0), not the low nibble; it
-		/// overlaps those single-bit members.
-		/// </summary>
-		LowNibbleMask = 0xff0,
-		HighBit = 0x8000,
-		Bit12 = 0x1000,
-		Bit13 = 0x2000
+		LUP_DEEP = 1,
+		LUP_CONTAINERS = 2,
+		LUP_NOCONTAINERS = 4,
+		LUP_NEAREST = 8,
+		LUP_RETURN_NAME = 0x10,
+		LUP_RETURN_TYPE = 0x20,
+		LUP_RETURN_VERSION = 0x40,
+		LUP_RETURN_COMMENT = 0x80,
+		LUP_RETURN_ADDR = 0x100,
+		LUP_RETURN_BLOB = 0x200,
+		LUP_RETURN_ALIASES = 0x400,
+		LUP_RETURN_QUERY_STRING = 0x800,
+		LUP_RETURN_ALL = 0xff0,
+		LUP_RES_SERVICE = 0x8000,
+		LUP_FLUSHCACHE = 0x1000,
+		LUP_FLUSHPREVIOUS = 0x2000
 	}
 
 	internal struct EndpointPair
@@ -64,19 +60,20 @@ namespace DraraVex
 	}
 
 	/// <summary>
-	/// Pack=1 removes padding, so Address follows Kind directly at offset 2 and the record is
-	/// 2+8+16+4 = 30 bytes.
+	/// Pack=1 removes padding, so Address follows AddressFamily directly at offset 2 and the
+	/// record is 2+8+16+4 = 30 bytes.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Pack=1)]
 	internal struct DeviceRecord
 	{
-		public ushort Kind;
+		public ushort AddressFamily;
 		public ulong Address;
 		/// <summary>
-		/// Data must hold exactly 16 bytes when marshalled; a shorter array fails to marshal.
+		/// ServiceClassId must hold exactly 16 bytes when marshalled; a shorter array fails to
+		/// marshal.
 		/// </summary>
-		[MarshalAs(UnmanagedType.ByValArray, SizeConst=0x10)]  public byte[] Data;
-		public uint Size;
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst=0x10)]  public byte[] ServiceClassId;
+		public uint Port;
 	}
 
 	internal struct RegionPair
