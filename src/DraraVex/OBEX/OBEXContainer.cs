@@ -28,13 +28,12 @@ namespace DraraVex.OBEX
 		}
 
 		/// <summary>
-		/// Sorts the headers so that Body and End Of Body headers come last.
+		/// Returns the headers in the order they were added; derived classes override it to sort
+		/// them so that Body and End Of Body headers come last.
 		/// </summary>
 		/// <returns>An array of OBEXHeader objects</returns>
 		protected virtual OBEXHeader[] GetSortedHeaders()
 		{
-			// This does not sort, so headers come out in the order they were added; derived
-			// classes override it to put the body headers last.
 			return (OBEXHeader [])fHeaders.ToArray(typeof(OBEXHeader));
 		}
 
@@ -209,7 +208,7 @@ namespace DraraVex.OBEX
 			// Each body header loses 3 bytes to its ID and 16-bit length, so with the default
 			// 0xFFFC limit a chunk holds 0xFFF9 bytes. A MaxHeaderLen below 3 wraps this uint to a
 			// huge value.
-			uint bodyMaxLen=(uint) MaxHeaderLen- (uint)3;		//1 bytes for hdr hearderID and 2 bytes for header size
+			uint bodyMaxLen=(uint) MaxHeaderLen- 3;		//1 bytes for hdr hearderID and 2 bytes for header size
 			while(bytesread<DataBytes.Length)
 			{
 				// A chunk that would exactly fill the rest is left for End Of Body, so there is
@@ -217,16 +216,14 @@ namespace DraraVex.OBEX
 				// 0-3, Body 4-7, End Of Body 8-9.
 				if((DataBytes.Length-bytesread)>bodyMaxLen)
 				{
-					OBEXBody tmp=new OBEXBody(DataBytes, bytesread, bodyMaxLen);
-					fHeaders.Add(tmp);
+					fHeaders.Add(new OBEXBody(DataBytes, bytesread, bodyMaxLen));
 				}
 				else
 					break;
 				bytesread+=bodyMaxLen;
 			}
 			// Empty data still produces one End Of Body header of length zero.
-			OBEXEndBody tmp1=new OBEXEndBody(DataBytes, bytesread, (uint) (DataBytes.Length - bytesread));
-			fHeaders.Add(tmp1);
+			fHeaders.Add(new OBEXEndBody(DataBytes, bytesread, (uint) (DataBytes.Length - bytesread)));
 		}
 
 		/// <summary>

@@ -70,9 +70,9 @@ namespace DraraVex.OBEX
 			if ((long)Offset >= DataBytes.Length)
 				return -1;
 			long Available = (long)DataBytes.Length - Offset;
-			byte HeaderType = (byte)(DataBytes[Offset] >> 6);
+			byte HeaderEncoding = (byte)(DataBytes[Offset] >> 6);
 			ushort Length;
-			switch(HeaderType)
+			switch(HeaderEncoding)
 			{
 				case 0x00:
 				case 0x01:
@@ -118,8 +118,8 @@ namespace DraraVex.OBEX
 			get
 			{
 				int FinalSize = 1;
-				byte HeaderType = (byte)(fOBEXType >> 6);
-				if (HeaderType == 0x00 | HeaderType == 0x01)				
+				byte HeaderEncoding = (byte)(fOBEXType >> 6);
+				if (HeaderEncoding == 0x00 | HeaderEncoding == 0x01)				
 					FinalSize+=2;
 				FinalSize += this.DataLen;
 				return FinalSize;
@@ -133,9 +133,9 @@ namespace DraraVex.OBEX
 		public virtual byte[] Marshal()
 		{
 			System.IO.MemoryStream Stream = new System.IO.MemoryStream();
-			byte HeaderType = (byte)(fOBEXType >> 6);
-			Stream.WriteByte((byte)fOBEXType);
-			if (HeaderType == 0x00 | HeaderType == 0x01)
+			byte HeaderEncoding = (byte)(fOBEXType >> 6);
+			Stream.WriteByte(fOBEXType);
+			if (HeaderEncoding == 0x00 | HeaderEncoding == 0x01)
 			{
 				Stream.WriteByte((byte)((this.DataLen+3)>> 8));
 				Stream.WriteByte((byte)((this.DataLen+3)));				
@@ -184,7 +184,7 @@ namespace DraraVex.OBEX
 
 			set
 			{
-				IntValue = (int)(uint)value;
+				IntValue = (int)value;
 			}
 		}
 
@@ -210,7 +210,7 @@ namespace DraraVex.OBEX
 		}
 
 		/// <summary>
-		/// Unmarshalls a ASCIIZ header
+		/// Unmarshalls an ASCII header, with no terminating zero
 		/// </summary>
 		protected virtual string AsciiText
 		{
@@ -230,7 +230,7 @@ namespace DraraVex.OBEX
 		}
 
 		/// <summary>
-		/// Unmarshalls a string
+		/// Unmarshalls an ASCIIZ header
 		/// </summary>
 		protected virtual string NullTerminatedAsciiText
 		{

@@ -8,12 +8,12 @@ namespace DraraVex.OBEX
 	public class OBEXProtocolUtils
 	{
 		/// <summary>
-		/// Returns an array of OBEXCommands with the headers distributed evenly among the commands
+		/// Returns an array of OBEXCommands with the headers packed in order into as few commands as fit
 		/// </summary>
 		/// <param name="headers">The headers to transmit</param>
 		/// <param name="OpCode">the OpCode to use in the commands</param>
 		/// <param name="MaxCommandLen">The maximum size of an OBEXComand in bytes</param>
-		/// <returns>An array of suitably OBEXCommands</returns>
+		/// <returns>An array of OBEXCommands, only the last with the final bit set</returns>
 		public static OBEXCommand[] SplitForSending(OBEXHeader[] headers, byte OpCode, ushort MaxCommandLen)
 		{
 			// Each command starts with 3 bytes of overhead before any header is counted.

@@ -243,24 +243,23 @@ namespace DraraVex.OBEX.Headers
 		public DateTime DateTimeValue{
 			get{UInt32 nSeconds;
 				Int64 nTicks;
-				// Seconds since 1970-01-01, with no time zone conversion. One second is 10,000,000
-				// ticks.
-				DateTime TzTime = new DateTime(1970,1,1);
+				// Seconds since 1970-01-01, with no time zone conversion.
+				DateTime Epoch = new DateTime(1970,1,1);
 				nSeconds = base.UnsignedValue;
-                nTicks = (Int64)nSeconds * 10000000;				
-                TzTime = TzTime.Add(new TimeSpan(nTicks));
-				return TzTime;
+                nTicks = (Int64)nSeconds * TimeSpan.TicksPerSecond;				
+                Epoch = Epoch.Add(new TimeSpan(nTicks));
+				return Epoch;
 			}
 			set{
 				UInt32 nSeconds;
-				DateTime TzTime = new DateTime(1970,1,1);
+				DateTime Epoch = new DateTime(1970,1,1);
 				// Dates before 1970 or after 2106 do not fit in UInt32, and the cast wraps.
-				nSeconds =(UInt32)(value.Subtract(TzTime).TotalSeconds);
+				nSeconds =(UInt32)(value.Subtract(Epoch).TotalSeconds);
 				base.UnsignedValue = nSeconds;
 			}
 		}
 		public	UInt32 IntegerValue{
-			get{return (UInt32)base.UnsignedValue;}
+			get{return base.UnsignedValue;}
 			set{base.UnsignedValue = value;}
 		}
 	}

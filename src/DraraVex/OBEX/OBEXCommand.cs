@@ -107,12 +107,12 @@ namespace DraraVex.OBEX
 	
   public class OBEXErrorResponse: OBEXResponse
   {
-	  public OBEXErrorResponse():base((byte)OBEXRespCode.OBEX_BAD_REQUEST){}
+	  public OBEXErrorResponse():base(OBEXRespCode.OBEX_BAD_REQUEST){}
   }
 	
   public class OBEXContinueResponse: OBEXResponse
   {
-	  public OBEXContinueResponse():base((byte)OBEXRespCode.OBEX_CONTINUE){}
+	  public OBEXContinueResponse():base(OBEXRespCode.OBEX_CONTINUE){}
   }
 	
   public class OBEXConnectResponse: OBEXResponse
@@ -130,7 +130,6 @@ namespace DraraVex.OBEX
 		  fFlags = AConnectRequest.OBEXFlags;
 		  fVersion = AConnectRequest.OBEXVersion;
 		  fMaxPacketLen = AConnectRequest.MaxOBEXPack;
-		  OpCode = (byte)OBEXRespCode.OBEX_OK;
 	  }
 	  public UInt16 MaxOBEXPack{
 		  get{return fMaxPacketLen;}
