@@ -88,10 +88,10 @@ namespace DraraVex.vFormats {
 			return true;
 		}
 
-		private Hashtable  Parse(string vCalLog)
+		private Hashtable  Parse(string logInfo)
 		{
 
-			string[] tokens = SplitIntoLines(vCalLog);
+			string[] tokens = SplitIntoLines(logInfo);
 			
 			Hashtable  SyncProperties = new Hashtable();
 			UnparsedLines = new ArrayList();

@@ -85,11 +85,9 @@ namespace DraraVex.vFormats
 		{
 			int index;
 			int colonInd;
-			string strbuf = line;
-
 			VProperty prop = new VProperty();
-			index = strbuf.IndexOf(';');
-			colonInd = strbuf.IndexOf(':');
+			index = line.IndexOf(';');
+			colonInd = line.IndexOf(':');
 			
 			if (colonInd == -1)
 			{
@@ -100,16 +98,16 @@ namespace DraraVex.vFormats
 			if (index!=-1 && colonInd > index)
 			{
 				//Get Name
-				prop.Name = strbuf.Substring(0,index);
+				prop.Name = line.Substring(0,index);
 				//Get Paramaters
-				prop.Paramters = strbuf.Substring(index+1,colonInd-index-1);
+				prop.Paramters = line.Substring(index+1,colonInd-index-1);
 				//Get value
-				prop.Value = strbuf.Substring(colonInd+1);
+				prop.Value = line.Substring(colonInd+1);
 			}
 			else
 			{
-				prop.Name = strbuf.Substring(0,colonInd);
-				prop.Value = strbuf.Substring(colonInd+1);
+				prop.Name = line.Substring(0,colonInd);
+				prop.Value = line.Substring(colonInd+1);
 									
 			}
 			return prop;

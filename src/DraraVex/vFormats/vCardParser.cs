@@ -61,7 +61,7 @@ namespace DraraVex.vFormats
 						if (lines[j].CompareTo(VCARD_END)==0)
 						{
 							// Resumes scanning after END so that the next card starts fresh.
-							i=j;//move i to the end of the array
+							i=j;
 							ret.Add(vc);
 							break;
 						}
@@ -96,11 +96,10 @@ namespace DraraVex.vFormats
 		}
 
 		
-		private static VProperty ParseProperty(string op)
+		private static VProperty ParseProperty(string line)
 		{
 			int ns;
 			int cp;
-			string line = op;
 			VProperty v = new VProperty();
 
 			ns = line.IndexOf(';');

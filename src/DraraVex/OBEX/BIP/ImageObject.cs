@@ -31,15 +31,12 @@ namespace DraraVex.OBEX.BIP
 				{
 					return new ImgDescriptor();
 				}
-				string xmlDescriptor = HeaderDescriptor.XMLDescrption;
-				return ImgXMLDescriptor.GetDescriptor(xmlDescriptor);
+				return ImgXMLDescriptor.GetDescriptor(HeaderDescriptor.XMLDescrption);
 			}
 			set
 			{
 				ImgXMLDescriptor imgDescriptor = new ImgXMLDescriptor(value);
-				string xml_str = imgDescriptor.ToXMLString();
-				OBEXImgDescriptior objDesc = new OBEXImgDescriptior(xml_str);
-				SetHeader(objDesc);
+				SetHeader(new OBEXImgDescriptior(imgDescriptor.ToXMLString()));
 			}
 		}
 		

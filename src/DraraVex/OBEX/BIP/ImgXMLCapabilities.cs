@@ -80,9 +80,9 @@ namespace DraraVex.OBEX.BIP
 		private void CreateImgFormsElms(XmlDocument Dom,XmlNode CapabilitiesElm)
 		{
 			XmlNode FormatElm;
-			foreach(ImgFormat ImgFormat in m_ImgFormats)
+			foreach(ImgFormat Format in m_ImgFormats)
 			{
-				FormatElm = CreateImgFormat(Dom,ImgFormat);
+				FormatElm = CreateImgFormat(Dom,Format);
 				CapabilitiesElm.AppendChild(FormatElm);
 			}
 			foreach(string AttFormat in m_AttFormats)

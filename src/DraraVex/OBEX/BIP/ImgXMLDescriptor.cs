@@ -93,13 +93,13 @@ namespace DraraVex.OBEX.BIP
 			NodeTemp = attrs.GetNamedItem("pixel");
 			descriptor.Pixel = NodeTemp.Value;
 			
-			//Get Maxsize, default = 0
+			//Get Size, default = 0
 			NodeTemp = attrs.GetNamedItem("size");
 			if (NodeTemp!=null)
 			{
 				descriptor.Size = UInt32.Parse(NodeTemp.Value);
 			}
-			//Get Transformation type default = Crop
+			//Get Transformation type default = Stretch
 			NodeTemp = attrs.GetNamedItem("transformation");
 			if (NodeTemp!=null)
 			{

@@ -49,10 +49,7 @@ namespace DraraVex.OBEX.BIP
 		{
 			get
 			{
-				string sHandle = Utf16Text;
-				int RefNum;
-				RefNum = int.Parse(sHandle);
-				return RefNum;
+				return int.Parse(Utf16Text);
 			}
 
 			set

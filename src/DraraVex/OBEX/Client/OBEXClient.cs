@@ -66,12 +66,12 @@ namespace DraraVex.OBEX.Client
 			// read past.
 			if(pktLen<=3)
 				return initbytes;
-			byte [] ret =connection.Recv(pktLen-3u);
-			byte [] ret2 = new byte[pktLen];
+			byte [] rest =connection.Recv(pktLen-3u);
+			byte [] packet = new byte[pktLen];
 			// The 3 leading bytes are copied back so the caller sees the whole packet.
-			Array.Copy(initbytes, 0, ret2, 0, initbytes.Length);
-			Array.Copy(ret, 0, ret2, initbytes.Length, ret.Length);
-			return ret2;
+			Array.Copy(initbytes, 0, packet, 0, initbytes.Length);
+			Array.Copy(rest, 0, packet, initbytes.Length, rest.Length);
+			return packet;
 		}
 
 		protected ushort mMaxPacketLen;
@@ -140,7 +140,7 @@ namespace DraraVex.OBEX.Client
 				OnReadData(recvbytes);
 			// The response is parsed according to the command code, because the response layout
 			// can depend on the command.
-			OBEXResponse ret= (OBEXResponse) OBEXFactory.GetResponse(Cmd.CmdCode, recvbytes);
+			OBEXResponse ret= OBEXFactory.GetResponse(Cmd.CmdCode, recvbytes);
 			if(OnRecvResponse!=null)
 				OnRecvResponse(ret);
 			return ret;
@@ -183,7 +183,7 @@ namespace DraraVex.OBEX.Client
 
 		protected OBEXCommand []  SplitPut(OBEXHeader [] headers)
 		{
-			return OBEXProtocolUtils.SplitForSending(headers, (int)OBEXOpCode.OBEX_PUT, this.MaxOBEXPacketLen);
+			return OBEXProtocolUtils.SplitForSending(headers, (byte)OBEXOpCode.OBEX_PUT, this.MaxOBEXPacketLen);
 		}		
 		#endregion
 

@@ -6,13 +6,13 @@ using DraraVex.vFormats;
 namespace DraraVex.OBEX.Client
 {
 	/// <summary>
-	/// SyncML OBEX Client
+	/// IrMC sync OBEX Client
 	/// </summary>
 	public class OBEXSyncClient : OBEXClient
 	{
 		#region Constructors
 		/// <summary>
-		/// Initializes A SyncML OBEX Client with default MaxPacket
+		/// Initializes an IrMC sync OBEX Client with default MaxPacket
 		/// </summary>
 		public OBEXSyncClient()
 			:base()
@@ -20,11 +20,11 @@ namespace DraraVex.OBEX.Client
 		}
 
 		/// <summary>
-		/// Initialize A SyncML OBEX Client with specified MaxPacket.
+		/// Initialize an IrMC sync OBEX Client with specified MaxPacket.
 		/// This should only be called with the read MaxPacket value collected
 		/// from a OBEX connect command
 		/// </summary>
-		/// <param name="MaxPack">Max OBEX Packet value for the SyncML Client</param>
+		/// <param name="MaxPack">Max OBEX Packet value for the IrMC sync Client</param>
 		public OBEXSyncClient(ushort MaxPack)
 			:base(MaxPack)
 		{
@@ -34,7 +34,7 @@ namespace DraraVex.OBEX.Client
 		#region Methods
 		#region Protected Methods
 		/// <summary>
-		/// Returns a connecdt command that will properly identify the host to IRMC
+		/// Returns a connect command that will properly identify the host to IRMC
 		/// Sync profile
 		/// </summary>
 		/// <returns>OBEXConnectCmd</returns>
@@ -47,8 +47,8 @@ namespace DraraVex.OBEX.Client
 			tag0.Tag = 0;
 			// A fixed 16-byte nonce goes under tag 0 of the authentication challenge sent with
 			// connect.
-			byte[] teststr= new byte[] {1, 2, 3, 4, 1, 2, 3, 4, 1, 2, 3, 4, 1, 2, 3, 4};
-			tag0.Data = teststr;
+			byte[] nonce= new byte[] {1, 2, 3, 4, 1, 2, 3, 4, 1, 2, 3, 4, 1, 2, 3, 4};
+			tag0.Data = nonce;
 			OBEXAuthChalange chalenge = new OBEXAuthChalange();
 			chalenge.Paramters = new TLVData[]{tag0};
 			cmd.AddHeader(chalenge);
@@ -59,7 +59,7 @@ namespace DraraVex.OBEX.Client
 		#endregion
 
 		/// <summary>
-		/// Get device info from synvml server.
+		/// Get device info from the IrMC sync server.
 		/// </summary>
 		/// <returns>A table of device properties.</returns>
 		public SyncDeviceInfo GetDeviceInfo()
@@ -99,15 +99,15 @@ namespace DraraVex.OBEX.Client
 		/// <returns>a byte buffer of the retrieved object</returns>
 		public byte[] GetObject(string obj_name)
 		{
-			OBEXObject objpbInfo = new OBEXObject();
+			OBEXObject result = new OBEXObject();
 			OBEXName nameHdr = new OBEXName(obj_name);
 			// A single final get carrying the connection id and name; the body headers are
 			// returned, and the response code is not checked here.
-			OBEXCommand cmdobjDevInfo = new OBEXCommand(OBEXOpCode.OBEX_GET_FINAL);
-			cmdobjDevInfo.AddHeader(this.ConIDHeader);
-			cmdobjDevInfo.AddHeader(nameHdr);
-			this.SendCommandGet(cmdobjDevInfo, objpbInfo);
-			return objpbInfo.GetBodyHeaders();
+			OBEXCommand getCmd = new OBEXCommand(OBEXOpCode.OBEX_GET_FINAL);
+			getCmd.AddHeader(this.ConIDHeader);
+			getCmd.AddHeader(nameHdr);
+			this.SendCommandGet(getCmd, result);
+			return result.GetBodyHeaders();
 		}
 
 	}

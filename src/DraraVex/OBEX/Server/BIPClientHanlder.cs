@@ -19,11 +19,11 @@ namespace DraraVex.OBEX.Server
 		ArrayList m_Images = new ArrayList();
 		ImgXMLCapabilities m_ImgCaps = new ImgXMLCapabilities();
 
-		public BIPClientHanlder(BTClientData ClientData, int fClientID, ImgXMLCapabilities aImgCaps)
-			: base(ClientData, fClientID)
+		public BIPClientHanlder(BTClientData ClientData, int ClientID, ImgXMLCapabilities aImgCaps)
+			: base(ClientData, ClientID)
 		{
 			m_ImgCaps = aImgCaps;
-			ConnectionId = new OBEXConnectionID(fClientID);
+			ConnectionId = new OBEXConnectionID(ClientID);
 		}
 		#region OBEXClientHandler Abstract Members
 
@@ -33,12 +33,8 @@ namespace DraraVex.OBEX.Server
 		/// </summary>
 		internal  override void ProcessCommands()
 		{
-			OBEXResponse Success = new OBEXSuccessResponse();
-			OBEXResponse Continue = new OBEXContinueResponse();
 			OBEXCommand Cmd;
 			OBEXErrorResponse ErrResp = new OBEXErrorResponse();
-
-			// I should do the connection hand shake here
 
 			HandleConnect();
 			ClientData.ClientSocket.UseAsync(false);
@@ -79,15 +75,13 @@ namespace DraraVex.OBEX.Server
 		/// </summary>
 		internal bool HandleGet(OBEXCommand Cmd)
 		{
-			CommandRoute ReqState;
 			bool retValue;
 
 			try
 			{
-				ReqState = ResolveRoute(Cmd);
-				switch ((int) ReqState)
+				switch (ResolveRoute(Cmd))
 				{
-					case (int)CommandRoute.Capabilities:
+					case CommandRoute.Capabilities:
 						SendImgCaps();
 						retValue = true;
 						break;
@@ -111,7 +105,6 @@ namespace DraraVex.OBEX.Server
 			ImgCapabilitiesObject ImgCapsObj;
 			OBEXHeader[] addHeaders;
 			OBEXHeader[] Headers;
-			OBEXResponse[] respSequence;
 
 			// These formats are added on top of whatever the caller put into the capabilities
 			// object; AddImageFormat skips one that is already there, so each is listed once.
@@ -136,24 +129,17 @@ namespace DraraVex.OBEX.Server
 			for (int i=0; i < addHeaders.Length; i++ )
 				Headers[i+1] = addHeaders[i];
 
-			respSequence = this.SplitIntoResponses(Headers);
-
-			if (! this.SendResponsesInSequence(respSequence) )
-				return false;
-
-			return true;
+			return this.SendResponsesInSequence(this.SplitIntoResponses(Headers));
 		}
 
 		public virtual bool ProcessPut(OBEXCommand Cmd)
 		{
-			CommandRoute ReqState;
 			bool retValue;
 			try
 			{
-				ReqState = ResolvePutRoute(Cmd);
-				switch ((int) ReqState)
+				switch (ResolvePutRoute(Cmd))
 				{
-					case (int)CommandRoute.Image:
+					case CommandRoute.Image:
 						retValue = ReceiveImage(Cmd);
 						break;
 					default:

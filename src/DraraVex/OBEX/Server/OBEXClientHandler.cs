@@ -53,10 +53,10 @@ namespace DraraVex.OBEX.Server
 		
 		}
 
-		public OBEXClientHandler(BTClientData ClientData, int fClientID)
+		public OBEXClientHandler(BTClientData ClientData, int ClientID)
 		{
 			this.ClientData = ClientData;
-			this.ClientId = fClientID;
+			this.ClientId = ClientID;
 			this.ConnectionId = null;
 		}
 
@@ -122,20 +122,20 @@ namespace DraraVex.OBEX.Server
 			// Nothing read means the peer is gone: the command loops end on the null.
 			if (cmdInput == null || cmdInput.Length < 3)
 				return null;
-			ushort response = (ushort) ((cmdInput[1] << 8) | cmdInput[2]);
+			ushort packetLength = (ushort) ((cmdInput[1] << 8) | cmdInput[2]);
 
-			if (response <= 3)
+			if (packetLength <= 3)
 			{
 				return cmdInput;
 			}
 			else
 			{
-				byte[] Data = ClientData.ClientSocket.Recv (response - 3u);
-				byte[] Response = new byte[response];
+				byte[] Data = ClientData.ClientSocket.Recv (packetLength - 3u);
+				byte[] Packet = new byte[packetLength];
 
-				Array.Copy(cmdInput,0,Response,0,cmdInput.Length);
-				Array.Copy(Data,0,Response,cmdInput.Length,Data.Length);
-				return Response;
+				Array.Copy(cmdInput,0,Packet,0,cmdInput.Length);
+				Array.Copy(Data,0,Packet,cmdInput.Length,Data.Length);
+				return Packet;
 			}
 
 		}
@@ -219,26 +219,26 @@ namespace DraraVex.OBEX.Server
 		{
 			int hdrListLen = RespHeaderLength;
 			OBEXResponse[] rsp;
-			OBEXResponse rspLT;
-			System.Collections.ArrayList baos = new System.Collections.ArrayList();
+			OBEXResponse currentRsp;
+			System.Collections.ArrayList responseList = new System.Collections.ArrayList();
 
-			rspLT = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
+			currentRsp = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
 			
-			for (int htrc = 0; htrc < headerList.Length; htrc++)
+			for (int i = 0; i < headerList.Length; i++)
 			{
-				if ((hdrListLen + headerList[htrc].MarchalledSize) > this.MaxOBEXPack)
+				if ((hdrListLen + headerList[i].MarchalledSize) > this.MaxOBEXPack)
 				{
-					baos.Add (rspLT);
-					rspLT = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
+					responseList.Add (currentRsp);
+					currentRsp = new OBEXResponse (OBEXRespCode.OBEX_CONTINUE);
 
 					hdrListLen = RespHeaderLength;
 				}
-				rspLT.AddHeader(headerList[htrc]);
-				hdrListLen += headerList[htrc].MarchalledSize;
+				currentRsp.AddHeader(headerList[i]);
+				hdrListLen += headerList[i].MarchalledSize;
 			}
-			baos.Add (rspLT);
+			responseList.Add (currentRsp);
 
-			rsp = (OBEXResponse[])baos.ToArray(typeof(OBEXResponse));
+			rsp = (OBEXResponse[])responseList.ToArray(typeof(OBEXResponse));
 
 			rsp[rsp.Length - 1].ResponseCode  = OBEXRespCode.OBEX_OK;
 			return rsp;

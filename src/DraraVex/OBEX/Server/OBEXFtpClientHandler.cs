@@ -22,15 +22,15 @@ namespace DraraVex.OBEX.Server
 		/// Constructor
 		/// </summary>
 		/// <param name="ClientData">The connected client</param>
-		/// <param name="fClientID">The client id, also used as connection id</param>
-		/// <param name="mDirInfo">The root folder served to the client</param>
-		public OBEXFtpClientHandler(BTClientData ClientData, int fClientID, DirectoryInfo mDirInfo)
-			: base(ClientData, fClientID)
+		/// <param name="ClientID">The client id, also used as connection id</param>
+		/// <param name="BaseDir">The root folder served to the client</param>
+		public OBEXFtpClientHandler(BTClientData ClientData, int ClientID, DirectoryInfo BaseDir)
+			: base(ClientData, ClientID)
 		{
-			rootDir = mDirInfo;
+			rootDir = BaseDir;
 			// A separate DirectoryInfo instance keeps currentDir changes from affecting rootDir.
-			currentDir = new DirectoryInfo(mDirInfo.FullName);
-			ConnectionId = new OBEXConnectionID(fClientID);
+			currentDir = new DirectoryInfo(BaseDir.FullName);
+			ConnectionId = new OBEXConnectionID(ClientID);
 		}
 		#endregion
 
@@ -283,16 +283,15 @@ namespace DraraVex.OBEX.Server
 				OBEXRespCode result;
 				OBEXFileObject fileObj = new OBEXFileObject((ushort)(MaxOBEXPack - 3));
 
-				// Opcode 0x02 is a non-final put; the chunks are gathered until the final put,
-				// 0x82.
-				while (Cmd.OpCode == 0x02)
+				// The chunks of the non-final puts are gathered until the final put.
+				while (Cmd.OpCode == (byte) OBEXOpCode.OBEX_PUT)
 				{
 					fileObj.AddHeaders(Cmd);
 					SendStatus(OBEXRespCode.OBEX_CONTINUE);
 					Cmd = ReadCommand();
 				}
 
-				if (Cmd.OpCode != 0x82)
+				if (Cmd.OpCode != (byte) OBEXOpCode.OBEX_PUT_FINAL)
 				{
 					SendStatus(OBEXRespCode.OBEX_BAD_REQUEST);
 					return false;

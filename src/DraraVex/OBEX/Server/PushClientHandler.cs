@@ -12,9 +12,9 @@ namespace DraraVex.OBEX.Server
 		public delegate int OBEXFileHandler(object Sender,OBEXFileObject theFile);
 		public event OBEXFileHandler OnFileReceived;
 		/// <summary>
-		/// fClientID is passed unchanged to the base class.
+		/// ClientID is passed unchanged to the base class.
 		/// </summary>
-		public PushClientHandler(BTClientData ClientData,int fClientID):base(ClientData,fClientID)
+		public PushClientHandler(BTClientData ClientData,int ClientID):base(ClientData,ClientID)
 		{
 		}
 		/// <summary>
