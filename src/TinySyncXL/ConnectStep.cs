@@ -160,7 +160,7 @@ namespace TinySyncXL
 			this.Name = "ConnectStep";
 			this.PreviousStep = "DeviceStep";
 			this.StepDescription = "Please wait while the Wizard connects to your device";
-			this.ShowStep += new TSWizards.ShowStepEventHandler(this.ConfigureStep_ShowStep);
+			this.ShowStep += new TSWizards.ShowStepEventHandler(this.ConnectStep_ShowStep);
 			this.Controls.SetChildIndex(this.Description, 0);
 			this.Controls.SetChildIndex(this.label1, 0);
 			this.Controls.SetChildIndex(this.label2, 0);
@@ -195,7 +195,7 @@ namespace TinySyncXL
 
 		}
 		
-		private void CloseConection()
+		private void CloseConnection()
 		{
 			if (client != null && client.IsConected)
 			{
@@ -225,7 +225,7 @@ namespace TinySyncXL
 			{
 				try
 				{
-					CloseConection();
+					CloseConnection();
 					if (con != null)
 						con.Dispose();
 				}
@@ -246,7 +246,7 @@ namespace TinySyncXL
 		}
 		private void InformUser()
 		{
-			if (this.InvokeRequired == true)
+			if (this.InvokeRequired)
 			{
 				this.Invoke(new UiUpdateDelegate(InformUser));
 				return;
@@ -284,7 +284,7 @@ namespace TinySyncXL
 			
 		}
 
-		private void ConfigureStep_ShowStep(object sender, TSWizards.ShowStepEventArgs e)
+		private void ConnectStep_ShowStep(object sender, TSWizards.ShowStepEventArgs e)
 		{
 			NextStep = "";
 			ClearDeviceInfoControls();
@@ -297,7 +297,7 @@ namespace TinySyncXL
 
 		protected override void OnBack()
 		{
-			CloseConection();
+			CloseConnection();
 			base.OnBack ();
 		}
 		

@@ -18,7 +18,7 @@ namespace TinySyncXL
 		SyncDeviceInfo devInfo;
 		PhoneBookInfo pbInfo;
 		OBEXSyncClient syncClient;
-		string fileData;
+		string carryOver;
 		#endregion
 		#region Components
 		delegate void StatusCallback(string str);
@@ -30,7 +30,7 @@ namespace TinySyncXL
 		private System.Windows.Forms.Label lStatusBar;
 		private System.Windows.Forms.ProgressBar progressBar1;
 		private System.Windows.Forms.Label lNumRecords;
-		private System.Windows.Forms.Button bContinue;
+		private System.Windows.Forms.Button bClose;
 		#endregion
 		#region Properties
 		public string FileName
@@ -77,7 +77,7 @@ namespace TinySyncXL
 		/// Runs off the UI thread, so every control update goes through the marshalling helpers.
 		/// A failure is shown in the status bar; the finally block still enables Close.
 		/// </summary>
-		private void RunndTheDamnThing()
+		private void RunExport()
 		{
 			try
 			{
@@ -91,7 +91,7 @@ namespace TinySyncXL
 				num_records=0;
 				// Clears the carry-over buffer so a partial card from an earlier run is not
 				// counted.
-				fileData="";
+				carryOver="";
 				byte[] records = cMgr.GetAllContacts();
 				SetStatusBar("parsing contacts...");
 				VCard[] contacts = vCardParser.GetCards(records);
@@ -127,24 +127,24 @@ namespace TinySyncXL
 
 		/// <summary>
 		/// Counts END:VCARD markers as body chunks arrive; text after the last marker is kept in
-		/// fileData in case a marker is split across packets.
+		/// carryOver in case a marker is split across packets.
 		/// </summary>
-		private void syncClient_OnRecvResponse(OBEXResponse dr)
+		private void syncClient_OnRecvResponse(OBEXResponse resp)
 		{
 			try
 			{
-				byte[] data = dr.GetBodyHeaders();
+				byte[] data = resp.GetBodyHeaders();
 				string s;
 				
-				if (fileData.Length >0) 
+				if (carryOver.Length >0) 
 				{
-					s=fileData + BTUtils.ByteArrayToString(data);
+					s=carryOver + BTUtils.ByteArrayToString(data);
 				} 
 				else
 				{
 					s=BTUtils.ByteArrayToString(data);
 				}
-				fileData="";
+				carryOver="";
 				while(s.Length> 0)
 				{
 					// Each complete marker found advances the record count and the progress bar by
@@ -153,13 +153,13 @@ namespace TinySyncXL
 					if (ends ==-1)
 					{
 						if (s.Length > 0)
-							fileData+=s;
+							carryOver+=s;
 
 						break;
 					}
 					s=s.Substring(ends + "END:VCARD".Length);
 					num_records++;
-					DoStatusBar();
+					UpdateProgress();
 				}
 			}
 			catch{}
@@ -179,24 +179,24 @@ namespace TinySyncXL
 			} 
 			else 
 			{
-				bContinue.Enabled=true;
+				bClose.Enabled=true;
 			}
 		}
 
 		/// <summary>
-		/// Completion callback for the BeginInvoke in HasShownHandler; it enables Close as well.
+		/// Completion callback for the BeginInvoke in ExportingForm_Load; it enables Close as well.
 		/// </summary>
-		private void RunndTheDamnThing(IAsyncResult xy)
+		private void ExportDone(IAsyncResult ar)
 		{
 			EnableCloseButton();
 		}
 		
 
-		private void DoStatusBar()
+		private void UpdateProgress()
 		{
 			if (this.InvokeRequired)
 			{
-				IAsyncResult result= this.BeginInvoke(new UiAction(DoStatusBar),null);
+				IAsyncResult result= this.BeginInvoke(new UiAction(UpdateProgress),null);
 				this.EndInvoke(result);
 			} 
 			else 
@@ -208,14 +208,14 @@ namespace TinySyncXL
 		}
 		#endregion
 		#region Protected Methods
-		private void HasShownHandler(object sender, System.EventArgs e)
+		private void ExportingForm_Load(object sender, System.EventArgs e)
 		{
 			// The maximum must be set before the worker starts stepping the bar.
 			progressBar1.Maximum=pbInfo.TotalRecord;
 			// The export runs on a thread-pool thread so the dialog stays responsive while it is
 			// shown.
-			MethodInvoker mi = new MethodInvoker(RunndTheDamnThing);
-			mi.BeginInvoke(new AsyncCallback(RunndTheDamnThing),null);
+			MethodInvoker mi = new MethodInvoker(RunExport);
+			mi.BeginInvoke(new AsyncCallback(ExportDone),null);
 		}
 		#region Component Designer generated code
 		/// <summary>
@@ -227,7 +227,7 @@ namespace TinySyncXL
 			this.lStatusBar = new System.Windows.Forms.Label();
 			this.progressBar1 = new System.Windows.Forms.ProgressBar();
 			this.lNumRecords = new System.Windows.Forms.Label();
-			this.bContinue = new System.Windows.Forms.Button();
+			this.bClose = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// lStatusBar
@@ -256,16 +256,16 @@ namespace TinySyncXL
 			this.lNumRecords.TabIndex = 2;
 			this.lNumRecords.Text = "label1";
 			// 
-			// bContinue
+			// bClose
 			// 
-			this.bContinue.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.bContinue.Enabled = false;
-			this.bContinue.Location = new System.Drawing.Point(405, 127);
-			this.bContinue.Name = "button1";
-			this.bContinue.Size = new System.Drawing.Size(75, 23);
-			this.bContinue.TabIndex = 3;
-			this.bContinue.Text = "Close";
-			this.bContinue.UseVisualStyleBackColor = true;
+			this.bClose.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.bClose.Enabled = false;
+			this.bClose.Location = new System.Drawing.Point(405, 127);
+			this.bClose.Name = "button1";
+			this.bClose.Size = new System.Drawing.Size(75, 23);
+			this.bClose.TabIndex = 3;
+			this.bClose.Text = "Close";
+			this.bClose.UseVisualStyleBackColor = true;
 			// 
 			// ExportingForm
 			// 
@@ -273,7 +273,7 @@ namespace TinySyncXL
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(492, 162);
 			this.ControlBox = false;
-			this.Controls.Add(this.bContinue);
+			this.Controls.Add(this.bClose);
 			this.Controls.Add(this.lNumRecords);
 			this.Controls.Add(this.progressBar1);
 			this.Controls.Add(this.lStatusBar);
@@ -285,7 +285,7 @@ namespace TinySyncXL
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
 			this.Text = "Export in progess ...";
-			this.Load += new System.EventHandler(this.HasShownHandler);
+			this.Load += new System.EventHandler(this.ExportingForm_Load);
 			this.ResumeLayout(false);
 
 		}

@@ -29,10 +29,8 @@ namespace TinySyncXL
 		/// Passes the choice on to DeviceStep before the wizard moves on; the second button is the
 		/// search again option.
 		/// </summary>
-		private void ScannerStepWizardStep_ValidateStep(object sender, System.ComponentModel.CancelEventArgs e)
+		private void ScannerStep_ValidateStep(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// GetStep returns an object looked up by name, so the cast needs a step registered as
-			// "DeviceStep" of type DeviceStep.
 			DeviceStep ds=(DeviceStep)Wizard.GetStep("DeviceStep");
 			ds.DoFullSearch=this.radioButton2.Checked;
 		}
@@ -119,7 +117,7 @@ namespace TinySyncXL
 			this.NextStep = "DeviceStep";
 			this.StepDescription = "Chose how to search the device";
 			this.StepTitle = "ScannerStep";
-			this.ValidateStep += new System.ComponentModel.CancelEventHandler(this.ScannerStepWizardStep_ValidateStep);
+			this.ValidateStep += new System.ComponentModel.CancelEventHandler(this.ScannerStep_ValidateStep);
 			this.Controls.SetChildIndex(this.groupBox1, 0);
 			this.Controls.SetChildIndex(this.label1, 0);
 			this.Controls.SetChildIndex(this.Description, 0);
