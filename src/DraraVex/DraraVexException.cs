@@ -13,7 +13,7 @@ namespace DraraVex
 		}
 
 		/// <summary>
-		/// A raw address record whose header id is not the one expected.
+		/// A raw address record whose address family is not the one expected.
 		/// </summary>
 		public class UnexpectedHeaderException : DraraVexException
 		{
