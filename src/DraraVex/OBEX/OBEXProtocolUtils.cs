@@ -8,7 +8,8 @@ namespace DraraVex.OBEX
 	public class OBEXProtocolUtils
 	{
 		/// <summary>
-		/// Returns an array of OBEXCommands with the headers packed in order into as few commands as fit
+		/// Returns an array of OBEXCommands with the headers packed in order into as few commands
+		/// as fit
 		/// </summary>
 		/// <param name="headers">The headers to transmit</param>
 		/// <param name="OpCode">the OpCode to use in the commands</param>
