@@ -19,11 +19,11 @@ namespace DraraVex.OBEX.Server
 		ArrayList m_Images = new ArrayList();
 		ImgXMLCapabilities m_ImgCaps = new ImgXMLCapabilities();
 
-		public BIPClientHanlder(BTClientData ClientData, int ClientID, ImgXMLCapabilities aImgCaps)
-			: base(ClientData, ClientID)
+		public BIPClientHanlder(BTClientData ClientData, int ClientNumber, ImgXMLCapabilities aImgCaps)
+			: base(ClientData, ClientNumber)
 		{
 			m_ImgCaps = aImgCaps;
-			ConnectionId = new OBEXConnectionID(ClientID);
+			ConnectionId = new OBEXConnectionID(ClientNumber);
 		}
 		#region OBEXClientHandler Abstract Members
 

@@ -53,10 +53,10 @@ namespace DraraVex.OBEX.Server
 		
 		}
 
-		public OBEXClientHandler(BTClientData ClientData, int ClientID)
+		public OBEXClientHandler(BTClientData ClientData, int ClientNumber)
 		{
 			this.ClientData = ClientData;
-			this.ClientId = ClientID;
+			this.ClientId = ClientNumber;
 			this.ConnectionId = null;
 		}
 

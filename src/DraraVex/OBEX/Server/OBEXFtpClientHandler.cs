@@ -22,15 +22,15 @@ namespace DraraVex.OBEX.Server
 		/// Constructor
 		/// </summary>
 		/// <param name="ClientData">The connected client</param>
-		/// <param name="ClientID">The client id, also used as connection id</param>
+		/// <param name="ClientNumber">The client id, also used as connection id</param>
 		/// <param name="BaseDir">The root folder served to the client</param>
-		public OBEXFtpClientHandler(BTClientData ClientData, int ClientID, DirectoryInfo BaseDir)
-			: base(ClientData, ClientID)
+		public OBEXFtpClientHandler(BTClientData ClientData, int ClientNumber, DirectoryInfo BaseDir)
+			: base(ClientData, ClientNumber)
 		{
 			rootDir = BaseDir;
 			// A separate DirectoryInfo instance keeps currentDir changes from affecting rootDir.
 			currentDir = new DirectoryInfo(BaseDir.FullName);
-			ConnectionId = new OBEXConnectionID(ClientID);
+			ConnectionId = new OBEXConnectionID(ClientNumber);
 		}
 		#endregion
 

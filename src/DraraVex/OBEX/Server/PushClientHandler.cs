@@ -12,9 +12,9 @@ namespace DraraVex.OBEX.Server
 		public delegate int OBEXFileHandler(object Sender,OBEXFileObject theFile);
 		public event OBEXFileHandler OnFileReceived;
 		/// <summary>
-		/// ClientID is passed unchanged to the base class.
+		/// ClientNumber is passed unchanged to the base class.
 		/// </summary>
-		public PushClientHandler(BTClientData ClientData,int ClientID):base(ClientData,ClientID)
+		public PushClientHandler(BTClientData ClientData,int ClientNumber):base(ClientData,ClientNumber)
 		{
 		}
 		/// <summary>
