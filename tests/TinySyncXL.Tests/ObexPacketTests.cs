@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using DraraVex;
 using DraraVex.OBEX;
+using DraraVex.OBEX.BIP;
 using DraraVex.OBEX.Headers;
 using Xunit;
 
@@ -104,6 +105,13 @@ namespace TinySyncXL.Tests
 			Assert.Equal(1000, received.GetLengthHeader());
 			Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), ((OBEXTimeISO)received.GetHeader(OBEXHeaderType.OBEX_TIME_ISO)).GetDateTime(false));
 			Assert.Equal(data, received.Bytes);
+
+			ImageObject image = new ImageObject(97);
+			image.AddHeader(new OBEXLength(data.Length));
+			image.ImageBytes = data;
+			OBEXHeader[] imageHeaders = image.OBEXHeaders;
+			Assert.Equal(OBEXHeaderType.OBEX_LENGTH, imageHeaders[1].Type);
+			Assert.DoesNotContain(null, imageHeaders);
 		}
 
 		[Fact]

@@ -56,7 +56,8 @@ namespace DraraVex.OBEX.BIP
 		{
 			int AppendIndex = 0;
 			OBEXHeader temp;
-			OBEXHeader[] HeadersArray = new OBEXHeader[HeadersCount+1];
+			// The object's own Type header gives way to the one set first.
+			OBEXHeader[] HeadersArray = new OBEXHeader[HeadersCount + (HasHeader(OBEXHeaderType.OBEX_TYPE) ? 0 : 1)];
 			
 			HeadersArray[AppendIndex++]=new OBEXType("x-bt/img-img");
 			//Get Name
@@ -70,6 +71,14 @@ namespace DraraVex.OBEX.BIP
 			if (temp != null)
 			{
 				HeadersArray[AppendIndex++] = temp;
+			}
+
+			//Get the other headers, in their order from the list
+			foreach(OBEXHeader header in fHeaders)
+			{
+				if (Array.IndexOf(HeadersArray, header, 0, AppendIndex) == -1 && header.Type != OBEXHeaderType.OBEX_TYPE &&
+						header.Type != OBEXHeaderType.OBEX_BODY && header.Type != OBEXHeaderType.OBEX_END_OF_BODY)
+					HeadersArray[AppendIndex++] = header;
 			}
 
 			//Get Body 
