@@ -26,10 +26,10 @@ namespace DraraVex
 			return rec.GetRecordBytes();
 		}
 		/// <summary>
-		/// The class of device service bits placed in fCodService of the record header, 128 (object
-		/// transfer); derived servers can override it.
+		/// The class of device service bits placed in fCodService of the record header, object
+		/// transfer by default; derived servers can override it.
 		/// </summary>
-		internal virtual uint GetCodService(){return 128;}
+		internal virtual uint GetCodService(){return BtCoD.BTCOD_OBJECT_TRANSFER;}
 		internal int RegisterService()
 		{
 			byte [] SDPBlob =CreateServiceRecord();

@@ -72,7 +72,7 @@ namespace DraraVex.BlueTooth
 			// authenticate
 			BtDeviceInfo dInfo = new BtDeviceInfo(info);
 			// param contains the local device object
-			System.Runtime.InteropServices.GCHandle gch=(System.Runtime.InteropServices.GCHandle) param;
+			GCHandle gch=(GCHandle) param;
 			// The callback context is the GCHandle passed at registration, which leads back to the
 			// BtDevice that connects.
 			BtDevice devObj=(BtDevice) gch.Target;
@@ -173,7 +173,7 @@ namespace DraraVex.BlueTooth
 			IntPtr radio=(IntPtr)0;
 			deviceInfo.Address.Value= UInt64.Parse(this.DeviceInfo.Address);
 			deviceInfo.dwSize = (UInt32) Marshal.SizeOf(deviceInfo);
-			UInt32 err= BluetoothApi.BluetoothEnumerateInstalledServices(radio, ref deviceInfo, ref BufLen, (Guid [])null);
+			UInt32 err= BluetoothApi.BluetoothEnumerateInstalledServices(radio, ref deviceInfo, ref BufLen, null);
 			// 0xEA is the more-data error, which the first call, with no buffer, returns together
 			// with the count needed.
 			if(err!=0x000000ea)
