@@ -31,14 +31,14 @@ namespace DraraVex.OBEX
 				// command over the limit, and if it is the first header an empty command is
 				// emitted before it. Example: limit 100 and headers of 60, 30 and 20 bytes give
 				// commands of 93 and 23 bytes.
-				if (CommandSize + (headers[i]).MarchalledSize > MaxCommandLen)
+				if (CommandSize + headers[i].MarchalledSize > MaxCommandLen)
 				{
 					CommandList.Add(Command);
 					Command = new OBEXCommand(OpCode);
 					CommandSize = 3;
 				}
 				Command.AddHeader(headers[i]);
-				CommandSize = CommandSize + (headers[i]).MarchalledSize;
+				CommandSize = CommandSize + headers[i].MarchalledSize;
 			}
 			// The last command is always added, so an empty header array still yields one command
 			// with no headers.

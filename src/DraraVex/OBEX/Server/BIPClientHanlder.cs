@@ -118,7 +118,7 @@ namespace DraraVex.OBEX.Server
 			xmlString = m_ImgCaps.ToXMLString();
 			// Three bytes less than the negotiated packet size are allowed for each chunk, to
 			// leave room for the opcode and the two-byte length.
-			ImgCapsObj = new ImgCapabilitiesObject( (ushort)(MaxOBEXPack-3));
+			ImgCapsObj = new ImgCapabilitiesObject( (ushort)(MaxOBEXPack-RespHeaderLength));
 			ImgCapsObj.XMLCapablities = xmlString;
 
 			addHeaders = ImgCapsObj.OBEXHeaders;
@@ -163,7 +163,7 @@ namespace DraraVex.OBEX.Server
 			{
 				// Collects headers from each non-final PUT, sending Continue after each one, until
 				// a PUT_FINAL arrives. Any other opcode ends the transfer with Bad Request.
-				ImageObject NewImage = new ImageObject( (ushort)(MaxOBEXPack - 3 ) );
+				ImageObject NewImage = new ImageObject( (ushort)(MaxOBEXPack - RespHeaderLength ) );
 
 				while(Cmd.OpCode == (byte) OBEXOpCode.OBEX_PUT)
 				{

@@ -23,7 +23,7 @@ namespace DraraVex.OBEX.Server
 	{
 		public delegate OBEXResponse OBEXCOmmandHandler(object Sender, OBEXCommand Cmd);
 
-		private const int RespHeaderLength = 3;
+		internal const int RespHeaderLength = 3;
 
 		internal int ClientId;
 

@@ -149,7 +149,7 @@ namespace DraraVex.OBEX.Server
 		{
 			string xml = OBEXXmlUtils.MakeDirListing(currentDir);
 			// Three bytes are reserved from each packet for the response header.
-			OBEXListing listing = new OBEXListing((ushort)(MaxOBEXPack - 3));
+			OBEXListing listing = new OBEXListing((ushort)(MaxOBEXPack - RespHeaderLength));
 			listing.XMLListing = xml;
 
 			OBEXHeader[] listingHeaders = listing.OBEXHeaders;
@@ -190,7 +190,7 @@ namespace DraraVex.OBEX.Server
 				return false;
 			}
 
-			OBEXFileObject fileObj = OBEXFileUtils.CreateFileObject(file, MaxOBEXPack - 3u);
+			OBEXFileObject fileObj = OBEXFileUtils.CreateFileObject(file, (uint)(MaxOBEXPack - RespHeaderLength));
 			OBEXHeader[] fileHeaders = fileObj.OBEXHeaders;
 			OBEXHeader[] headers = new OBEXHeader[fileHeaders.Length + 1];
 			headers[0] = ConnectionId;
@@ -281,7 +281,7 @@ namespace DraraVex.OBEX.Server
 			try
 			{
 				OBEXRespCode result;
-				OBEXFileObject fileObj = new OBEXFileObject((ushort)(MaxOBEXPack - 3));
+				OBEXFileObject fileObj = new OBEXFileObject((ushort)(MaxOBEXPack - RespHeaderLength));
 
 				// The chunks of the non-final puts are gathered until the final put.
 				while (Cmd.OpCode == (byte) OBEXOpCode.OBEX_PUT)

@@ -45,15 +45,15 @@ namespace DraraVex.OBEX.Server
 					case OBEXOpCode.OBEX_PUT:
 						// The file object is created lazily. PUT chunks add headers to the same
 						// object until PUT_FINAL.
-						if ((theFile) == null)
-							theFile = new OBEXFileObject((ushort)(MaxOBEXPack - 3));
+						if (theFile == null)
+							theFile = new OBEXFileObject((ushort)(MaxOBEXPack - RespHeaderLength));
 						theFile.AddHeaders(aCommand);
 						// Continue tells the phone to send the next chunk.
 						SendResponse(continueRes);
 						break;
 					case OBEXOpCode.OBEX_PUT_FINAL:
-						if ((theFile) == null)
-							theFile = new OBEXFileObject((ushort)(MaxOBEXPack - 3));
+						if (theFile == null)
+							theFile = new OBEXFileObject((ushort)(MaxOBEXPack - RespHeaderLength));
 						theFile.AddHeaders(aCommand);
 						// The event fires before the success response. A slow handler therefore
 						// delays the phone's final reply.
