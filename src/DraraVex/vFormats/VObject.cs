@@ -7,7 +7,7 @@ namespace DraraVex.vFormats
 {
 	public class VProperty
 	{
-		private  string pname;
+		private  string parameters;
 		private  string name;
 		private  string val;
 
@@ -27,11 +27,11 @@ namespace DraraVex.vFormats
 		{
 			get
 			{
-				return pname;
+				return parameters;
 			}
 			set
 			{
-				pname = value;
+				parameters = value;
 			}
 		}
 
@@ -83,10 +83,10 @@ namespace DraraVex.vFormats
 
 		private VProperty ParseVCardLine(string line)
 		{
-			int index;
+			int semicolonInd;
 			int colonInd;
 			VProperty prop = new VProperty();
-			index = line.IndexOf(';');
+			semicolonInd = line.IndexOf(';');
 			colonInd = line.IndexOf(':');
 			
 			if (colonInd == -1)
@@ -95,12 +95,12 @@ namespace DraraVex.vFormats
 			}
 			
 			//Params Check 
-			if (index!=-1 && colonInd > index)
+			if (semicolonInd!=-1 && colonInd > semicolonInd)
 			{
 				//Get Name
-				prop.Name = line.Substring(0,index);
+				prop.Name = line.Substring(0,semicolonInd);
 				//Get Paramaters
-				prop.Paramters = line.Substring(index+1,colonInd-index-1);
+				prop.Paramters = line.Substring(semicolonInd+1,colonInd-semicolonInd-1);
 				//Get value
 				prop.Value = line.Substring(colonInd+1);
 			}

@@ -98,27 +98,27 @@ namespace DraraVex.vFormats
 		
 		private static VProperty ParseProperty(string line)
 		{
-			int ns;
-			int cp;
+			int semicolonInd;
+			int colonInd;
 			VProperty v = new VProperty();
 
-			ns = line.IndexOf(';');
-			cp = line.IndexOf(':');
-			if (cp == -1)
+			semicolonInd = line.IndexOf(';');
+			colonInd = line.IndexOf(':');
+			if (colonInd == -1)
 				return v;
 			// Parameters exist only when the first semicolon comes before the colon; a semicolon
 			// inside the value does not count.
-			if (ns != -1 && cp > ns) 
+			if (semicolonInd != -1 && colonInd > semicolonInd) 
 			{
-				v.Name = line.Substring(0,ns);
-				v.Paramters=line.Substring(ns+1, cp-ns-1);
-				v.Value = line.Substring(cp+1);
+				v.Name = line.Substring(0,semicolonInd);
+				v.Paramters=line.Substring(semicolonInd+1, colonInd-semicolonInd-1);
+				v.Value = line.Substring(colonInd+1);
 
 			}
 			else
 			{
-				v.Name=line.Substring(0,cp);
-				v.Value = line.Substring(cp+1);
+				v.Name=line.Substring(0,colonInd);
+				v.Value = line.Substring(colonInd+1);
 			}	
 			
 			return v;
