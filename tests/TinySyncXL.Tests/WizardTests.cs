@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using TSWizards;
 using Xunit;
 
+// libgdiplus looks fonts up through fontconfig, which is not safe from two threads: forms are built one class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TinySyncXL.Tests
 {
 	/// <summary>
